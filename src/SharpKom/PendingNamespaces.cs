@@ -1,4 +1,3 @@
-// Namespaces whose classes come with the protocol library and the cache (later issues).
+// Namespaces whose classes come with the cache (later issues).
 namespace SharpKom.Cache { }
-namespace SharpKom.Requests { }
 namespace SharpKom.Server.UserArea { }
