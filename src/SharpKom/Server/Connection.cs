@@ -262,18 +262,27 @@ namespace SharpKom.Server
                     }
                 }
             }
-            catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is SocketException)
+            catch (Exception e)
             {
+                if (!(e is IOException || e is ObjectDisposedException || e is SocketException))
+                    SharpKomLog.Log("The connection to the server broke: " + e);
             }
-            lock (writeLock)
+            try
             {
-                if (stream != s)
-                    return;
-                stream = null;
-                Shut(client);
+                lock (writeLock)
+                {
+                    if (stream != s)
+                        return;
+                    stream = null;
+                    Shut(client);
+                }
+                FailPending();
+                SetState(StateValue.DISCONNECTED);
             }
-            FailPending();
-            SetState(StateValue.DISCONNECTED);
+            catch (Exception e)
+            {
+                SharpKomLog.Log("After the connection closed: " + e);
+            }
         }
 
         void ReadReply(ReceiveBuffer buffer)
