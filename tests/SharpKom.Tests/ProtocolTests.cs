@@ -162,8 +162,20 @@ namespace SharpKom.Tests
             Assert.True(beforeLoginReply);
             uint other = kom.CreatePerson("Other " + Unique(), "pw");
             Assert.True(TestEnvironment.WaitFor(() => { lock (logins) return logins.Contains(other); }));
+            // An asynchronous message that AsyncHandler does not know (send-message, 12) is skipped, line ends in its string and all.
+            Call(server, new accept_async_80 { request_list = new INT32[] { 9, 12 } });
+            Call(server, new send_message_1 { recipient = 5u, message = "Hi\n:2 9 4 77\n" });
             Assert.Equal(LysKomServerFixture.AdminName, (string)Call(server, new get_uconf_stat_8 { conference = 5u }).response.name);
+            lock (logins)
+                Assert.DoesNotContain(4u, logins);
             server.DisconnectServer(true);
+        }
+
+        [Call(53)]
+        class send_message_1 : Request
+        {
+            public INT16 recipient;
+            public HOLLERITH message;
         }
 
         [Fact]
