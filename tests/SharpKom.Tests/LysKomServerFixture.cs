@@ -31,6 +31,7 @@ namespace SharpKom.Tests
 
         public LysKomServerFixture()
         {
+            TestEnvironment.UseFreshPreferences();
             folder = Path.Combine(Path.GetTempPath(), "sharpkom-lyskomd-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             foreach (string file in new[] { "lyskomd-data", "lyskomd-texts", "number.txt" })

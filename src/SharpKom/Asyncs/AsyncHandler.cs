@@ -48,8 +48,9 @@ namespace SharpKom.Asyncs
     }
 
     /// <summary>
-    /// Raises one event per asynchronous message, on the connection's reader thread. Each event
-    /// is named like its message class; the server is asked (accept-async) for exactly these.
+    /// Raises one event per asynchronous message, on the connection's reader thread. Each event is
+    /// an Action of its message class and named like it; the server is asked (accept-async) for
+    /// exactly these, and other messages are skipped.
     /// </summary>
     public class AsyncHandler
     {
@@ -58,8 +59,9 @@ namespace SharpKom.Asyncs
         public event Action<async_logout_1> async_logout_1;
         public event Action<async_new_motd_11> async_new_motd_11;
 
-        static readonly Dictionary<int, Type> messages = typeof(AsyncHandler).Assembly.GetTypes()
-            .Where(t => t.IsDefined(typeof(AsyncAttribute), false))
+        /// <summary>The message class of each event, by its number.</summary>
+        static readonly Dictionary<int, Type> messages = typeof(AsyncHandler).GetEvents()
+            .Select(e => e.EventHandlerType.GetGenericArguments()[0])
             .ToDictionary(t => ((AsyncAttribute)t.GetCustomAttributes(typeof(AsyncAttribute), false)[0]).Number);
 
         /// <summary>The numbers to hand to accept-async.</summary>
