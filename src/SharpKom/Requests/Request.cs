@@ -86,9 +86,6 @@ namespace SharpKom.Requests
             }
         }
 
-        /// <summary>True once the reply (or an error) has come and Complete has been raised.</summary>
-        internal bool IsCompleted { get; private set; }
-
         internal void Write(StringBuilder sb, int refNo)
         {
             var call = (CallAttribute)GetType().GetCustomAttributes(typeof(CallAttribute), true)[0];
@@ -108,7 +105,6 @@ namespace SharpKom.Requests
         internal void Finish(Error result)
         {
             error = result;
-            IsCompleted = true;
             OnComplete handler = Complete;
             if (handler != null)
                 handler(this);

@@ -65,9 +65,10 @@ namespace SharpKom.Server
         {
             Close();
             SetState(StateValue.CONNECTING);
+            TcpClient tcp = null;
             try
             {
-                var tcp = ConnectTcp(host, port);
+                tcp = ConnectTcp(host, port);
                 Stream s = tcp.GetStream();
                 string who = Environment.UserName + "%" + Dns.GetHostName();
                 byte[] hello = ReceiveBuffer.defaultEncoding.GetBytes("A" + ReceiveBuffer.defaultEncoding.GetByteCount(who) + "H" + who + "\n");
@@ -80,10 +81,7 @@ namespace SharpKom.Server
                 buffer.ReadByte();
                 tcp.ReceiveTimeout = 0;
                 if (answer.ToString() != "LysKOM")
-                {
-                    tcp.Close();
                     throw new LysKomException(host + " answered \"" + answer.ToString().Trim() + "\", not \"LysKOM\".");
-                }
                 lock (writeLock)
                 {
                     client = tcp;
@@ -94,6 +92,8 @@ namespace SharpKom.Server
             }
             catch (Exception e)
             {
+                if (tcp != null)
+                    tcp.Close();
                 SetState(StateValue.DISCONNECTED);
                 if (e is LysKomException)
                     throw;
