@@ -138,8 +138,10 @@ namespace SharpKom.Tests
             var server = kom.Login("5");
             var sessions = Call(server, new who_is_on_dynamic_9 { want_visible = true, want_invisible = true, active_last = 0 }).response;
             Assert.True(sessions.Valid);
-            Assert.Contains(sessions, s => s.person == 5u);
             Assert.Equal(sessions.Length, sessions.Count());
+            var admin = sessions.First(s => s.person == 5u);
+            Assert.Equal(Server.Server.client_name, Call(server, new get_client_name_6 { session = admin.session }).response.ToString());
+            Assert.Equal(Server.Server.client_version, Call(server, new get_client_version_6 { session = admin.session }).response.ToString());
         }
 
         [Fact]
