@@ -1,3 +1,2 @@
-// Namespaces whose classes come with the protocol library and the cache (later issues).
+// Namespaces whose classes come with the cache (later issues).
 namespace SharpKom.Cache { }
-namespace SharpKom.Requests { }
