@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
+using SharpKom.Server;
 using WeifenLuo.WinFormsUI.Docking;
 
 namespace SharpKom.GUI
@@ -14,6 +18,8 @@ namespace SharpKom.GUI
 
         private readonly MenuStrip mainMenu = new MenuStrip();
         private readonly ToolStripMenuItem mnuFile = new ToolStripMenuItem();
+        private readonly ToolStripMenuItem mnuConnect = new ToolStripMenuItem();
+        private readonly ToolStripMenuItem mnuDisconnect = new ToolStripMenuItem();
         private readonly ToolStripMenuItem mnuExit = new ToolStripMenuItem();
         private readonly ToolStripMenuItem mnuTools = new ToolStripMenuItem();
         private readonly ToolStripMenuItem mnuOptions = new ToolStripMenuItem();
@@ -34,10 +40,13 @@ namespace SharpKom.GUI
             BackColor = Options.Colors.CommonBackColor;
             KeyPreview = true;
 
-            mnuFile.DropDownItems.Add(mnuExit);
+            mnuFile.DropDownItems.AddRange(new ToolStripItem[] { mnuConnect, mnuDisconnect, new ToolStripSeparator(), mnuExit });
             mnuTools.DropDownItems.Add(mnuOptions);
             mnuHelp.DropDownItems.AddRange(new ToolStripItem[] { mnuAbout, mnuCheckVersion });
             mainMenu.Items.AddRange(new ToolStripItem[] { mnuFile, mnuTools, mnuHelp });
+            mnuConnect.Click += delegate { new ConnectForm(this).Show(this); };
+            mnuDisconnect.Click += delegate { if (ActiveServerView != null) ActiveServerView.Close(); };
+            mnuFile.DropDownOpening += delegate { mnuDisconnect.Enabled = ActiveServerView != null; };
             mnuExit.Click += delegate { Close(); };
             mnuOptions.Click += delegate { ShowOptions(); };
             mnuAbout.Click += delegate { new AboutBox().ShowDialog(this); };
@@ -48,6 +57,7 @@ namespace SharpKom.GUI
             statusLabel.TextAlign = ContentAlignment.MiddleLeft;
 
             dockPanel.Dock = DockStyle.Fill;
+            dockPanel.ActiveDocumentChanged += delegate { ShowActiveStatus(); };
             Controls.Add(dockPanel);
             Controls.Add(statusBar);
             Controls.Add(mainMenu);
@@ -68,13 +78,15 @@ namespace SharpKom.GUI
         public void InitializeStrings()
         {
             mnuFile.Text = LanguageManager.GetString("Mnu_File");
+            mnuConnect.Text = LanguageManager.GetString("Mnu_Connect");
+            mnuDisconnect.Text = LanguageManager.GetString("Mnu_Disconnect");
             mnuExit.Text = LanguageManager.GetString("Mnu_Exit");
             mnuTools.Text = LanguageManager.GetString("Mnu_Tools");
             mnuOptions.Text = LanguageManager.GetString("Mnu_Options");
             mnuHelp.Text = LanguageManager.GetString("Mnu_Help");
             mnuAbout.Text = LanguageManager.GetString("Mnu_About");
             mnuCheckVersion.Text = LanguageManager.GetString("Mnu_CheckVersion");
-            SetStatus(LanguageManager.GetString("Status_NotConnected"));
+            ShowActiveStatus();
         }
 
         public void SetStatus(string text)
@@ -90,6 +102,80 @@ namespace SharpKom.GUI
         public string StatusText
         {
             get { return statusLabel.Text; }
+        }
+
+        /// <summary>The server views, in the order they were opened.</summary>
+        public IEnumerable<ServerView> ServerViews
+        {
+            get { return dockPanel.Contents.OfType<ServerView>(); }
+        }
+
+        /// <summary>The server view in front, or null when none is open.</summary>
+        public ServerView ActiveServerView
+        {
+            get { return dockPanel.ActiveDocument as ServerView ?? ServerViews.FirstOrDefault(); }
+        }
+
+        /// <summary>
+        /// Connects and logs in (in the background) as the connection info says and opens a server view
+        /// for it. A failed login shows the server's message and opens the Connect dialog again, with
+        /// name completion through the still connected server.
+        /// </summary>
+        public void AddServerView(ConnectionInfo connectionInfo)
+        {
+            var server = new Server.Server(connectionInfo);
+            SetStatus(string.Format(LanguageManager.GetString("Status_Connecting"), connectionInfo.serverName));
+            ThreadPool.QueueUserWorkItem(delegate
+            {
+                Exception error = null;
+                bool connected = false;
+                try
+                {
+                    server.Connect();
+                    connected = true;
+                    server.Login();
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
+                BeginInvoke(new Action(delegate
+                {
+                    if (error == null)
+                    {
+                        OpenServerView(server);
+                        return;
+                    }
+                    ShowActiveStatus();
+                    MessageBox.Show(this, error.Message, Server.Server.client_name, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    if (connected)
+                        new ConnectForm(this, server, connectionInfo).Show(this);
+                }));
+            });
+        }
+
+        private void OpenServerView(Server.Server server)
+        {
+            var serverView = new ServerView(this, server);
+            serverView.StatusChanged += delegate { ShowActiveStatus(); };
+            serverView.FormClosed += delegate { ShowActiveStatus(); };
+            serverView.Show(dockPanel, DockState.Document);
+            ShowActiveStatus();
+        }
+
+        /// <summary>Brings the next open server view to the front.</summary>
+        public void NextLysKOM()
+        {
+            var views = ServerViews.ToList();
+            if (views.Count == 0)
+                return;
+            views[(views.IndexOf(ActiveServerView) + 1) % views.Count].Activate();
+        }
+
+        private void ShowActiveStatus()
+        {
+            var view = ActiveServerView;
+            SetStatus(view != null && !view.IsDisposed ? view.Status : LanguageManager.GetString("Status_NotConnected"));
         }
 
         private void ShowOptions()

@@ -139,6 +139,13 @@ namespace SharpKom.GUI
         public static bool AutoReconnect { get { return GetBool("AutoReconnect", false); } set { SetBool("AutoReconnect", value); } }
         public static bool LowBandwidth { get { return GetBool("LowBandwidth", false); } set { SetBool("LowBandwidth", value); } }
 
+        /// <summary>The servers connected to before, for the Connect dialog's list; never null.</summary>
+        public static string[] KnownServers
+        {
+            get { return GetValue("KnownServers", "").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries); }
+            set { SetValue("KnownServers", string.Join("\n", value)); }
+        }
+
         /// <summary>The main window's dock layout, as the DockPanel writes it; empty when none is saved.</summary>
         public static string DockLayout { get { return GetValue("DockLayout", ""); } set { SetValue("DockLayout", value); } }
 

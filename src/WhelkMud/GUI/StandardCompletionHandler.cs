@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using SharpKom.Server;
+using SharpKom.Requests;
 
 namespace SharpKom.GUI {
     public class StandardCompletionHandler {
