@@ -39,6 +39,44 @@ namespace SharpKom.Asyncs
         public INT32 session_no;
     }
 
+    [Async(14)]
+    public class async_deleted_text_10
+    {
+        public INT32 text_no;
+        public Text_Stat_10 text_stat;
+    }
+
+    [Async(15)]
+    public class async_new_text_10
+    {
+        public INT32 text_no;
+        public Text_Stat_10 text_stat;
+    }
+
+    [Async(16)]
+    public class async_new_recipient_10
+    {
+        public INT32 text_no;
+        public INT16 conf_no;
+        public Info_Type_1 type;
+    }
+
+    [Async(17)]
+    public class async_sub_recipient_10
+    {
+        public INT32 text_no;
+        public INT16 conf_no;
+        public Info_Type_1 type;
+    }
+
+    [Async(19)]
+    public class async_new_user_area_11
+    {
+        public INT16 pers_no;
+        public INT32 old_user_area;
+        public INT32 new_user_area;
+    }
+
     [Async(21)]
     public class async_new_motd_11
     {
@@ -58,6 +96,11 @@ namespace SharpKom.Asyncs
         public event Action<async_login_1> async_login_1;
         public event Action<async_logout_1> async_logout_1;
         public event Action<async_new_motd_11> async_new_motd_11;
+        public event Action<async_deleted_text_10> async_deleted_text_10;
+        public event Action<async_new_text_10> async_new_text_10;
+        public event Action<async_new_recipient_10> async_new_recipient_10;
+        public event Action<async_sub_recipient_10> async_sub_recipient_10;
+        public event Action<async_new_user_area_11> async_new_user_area_11;
 
         /// <summary>The message class of each event, by its number.</summary>
         static readonly Dictionary<int, Type> messages = typeof(AsyncHandler).GetEvents()

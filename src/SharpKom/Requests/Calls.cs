@@ -10,6 +10,12 @@ namespace SharpKom.Requests
     {
     }
 
+    [Call(2)]
+    public class change_conference_1 : Request
+    {
+        public INT16 conference;
+    }
+
     [Call(3)]
     public class change_name_1 : Request
     {
@@ -80,6 +86,13 @@ namespace SharpKom.Requests
         public HOLLERITH response;
     }
 
+    [Call(27)]
+    public class mark_as_read_1 : Request
+    {
+        public INT16 conference;
+        public ARRAY<INT32> text;
+    }
+
     [Call(30)]
     public class add_recipient_1 : Request
     {
@@ -121,6 +134,13 @@ namespace SharpKom.Requests
     {
         public INT32 text_no;
         public INT32 footnote_to;
+    }
+
+    [Call(40)]
+    public class set_unread_1 : Request
+    {
+        public INT16 conf_no;
+        public INT32 no_of_unread;
     }
 
     [Call(49)]
@@ -353,6 +373,16 @@ namespace SharpKom.Requests
         public INT32 keep_commented;
     }
 
+    [Call(107)]
+    public class query_read_texts_11 : Request
+    {
+        public INT16 person;
+        public INT16 conference;
+        public BOOL want_read_ranges;
+        public INT32 max_ranges;
+        public Membership_11 response;
+    }
+
     [Call(108)]
     public class get_membership_11 : Request
     {
@@ -362,6 +392,13 @@ namespace SharpKom.Requests
         public BOOL want_read_ranges;
         public INT32 max_ranges;
         public ARRAY<Membership_11> response;
+    }
+
+    [Call(109)]
+    public class mark_as_unread_11 : Request
+    {
+        public INT16 conference;
+        public INT32 text;
     }
 
     [Call(115)]
