@@ -1,2 +1,0 @@
-// Namespaces whose classes come with the cache (later issues).
-namespace SharpKom.Cache { }
