@@ -10,7 +10,9 @@ namespace SharpKom.Server
 {
     /// <summary>
     /// One LysKOM server: the connection, the login, the asynchronous messages and the names of
-    /// the conferences seen in name lookups. Other parts of this partial class hold the caches.
+    /// the conferences seen in name lookups. Other parts of this partial class hold the caches
+    /// (Server.Texts.cs), the memberships and the reading order (Server.Conferences.cs) and the
+    /// user area (Server.UserArea.cs).
     /// </summary>
     public partial class Server
     {
@@ -28,6 +30,7 @@ namespace SharpKom.Server
             ConnectionInfo = info;
             AsyncHandler = new AsyncHandler();
             connection = new Connection(this);
+            SubscribeCacheAsyncs();
         }
 
         public ConnectionInfo ConnectionInfo { get; private set; }
@@ -94,6 +97,7 @@ namespace SharpKom.Server
             Call(new login_62 { person = person, passwd = info.password, invisible = info.invisible });
             info.userNumber = person;
             MyNumber = person;
+            StartCache();
             MyName = Call(new get_uconf_stat_8 { conference = person }).response.name;
             connection.SetState(Connection.StateValue.CONNECTED_LOGGED_IN);
         }
@@ -135,9 +139,15 @@ namespace SharpKom.Server
             connection.Close();
         }
 
-        /// <summary>Writes the request to the server; Complete comes on the reader thread (or at once, with NO_CONNECT, when not connected).</summary>
+        /// <summary>
+        /// Writes the request to the server; Complete comes on the reader thread (or at once, with
+        /// NO_CONNECT, when not connected). A get-text-stat, get-uconf-stat or get-conf-stat whose
+        /// answer is cached completes at once, on this thread, unless its Info.FlushCache is set.
+        /// </summary>
         public void Send(Request request)
         {
+            if (!request.Info.FlushCache && AnswerFromCache(request))
+                return;
             connection.Send(request);
         }
 
