@@ -235,5 +235,23 @@ namespace SharpKom.Tests
             Assert.Equal(writer.MyNumber, text.Author);
             Assert.Same(text, Complete(server, utf));
         }
+
+        [Fact]
+        public void CachedStatusAnswersAtOnceUnlessFlushCacheIsSet()
+        {
+            uint textNo = Write("Marked\n");
+            var server = Login();
+            Assert.Equal(0, (int)(uint)Complete(server, textNo).TextStat.no_of_marks);
+            Call(writer, new mark_text_4 { text = textNo, mark_type = 1 });
+            int thread = -1;
+            var cached = new get_text_stat_10 { text_no = textNo };
+            cached.Complete += r => thread = Thread.CurrentThread.ManagedThreadId;
+            server.Send(cached);
+            Assert.Equal(Thread.CurrentThread.ManagedThreadId, thread);
+            Assert.Equal(0u, (uint)cached.response.no_of_marks);
+            var fresh = Call(server, new get_text_stat_10 { text_no = textNo, Info = { FlushCache = true } });
+            Assert.Equal(1u, (uint)fresh.response.no_of_marks);
+            Assert.Equal(1u, (uint)server.CachePeek.TextStatus(textNo).no_of_marks);
+        }
     }
 }
