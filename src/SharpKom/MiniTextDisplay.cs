@@ -22,6 +22,7 @@ namespace SharpKom.GUI {
         private string prefix;
         private Text text;
         private ServerView serverView;
+        private readonly System.Threading.Thread uiThread = System.Threading.Thread.CurrentThread;
         private Server.Server server { get { return serverView.Server; } }
 
         #endregion
@@ -107,8 +108,10 @@ namespace SharpKom.GUI {
 
         private void DisplayText() {
             try {
-                if(InvokeRequired)
-                    Invoke(new Action(DisplayText));
+                if(!IsHandleCreated)
+                    return;
+                if(System.Threading.Thread.CurrentThread != uiThread)
+                    BeginInvoke(new Action(DisplayText));
                 else {
                     try {
                         BackColor = GetTextColor(text);
@@ -175,6 +178,12 @@ namespace SharpKom.GUI {
                 if(Debugger.IsAttached)
                     Debugger.Break();
             }
+        }
+
+        protected override void OnHandleCreated(EventArgs e) {
+            base.OnHandleCreated(e);
+            if(text != null && text.TextStat != null)
+                DisplayText();
         }
 
         protected override void OnDoubleClick(EventArgs e) {

@@ -133,6 +133,23 @@ namespace SharpKom.GUI
         public static bool SaveInstantMessageHistory { get { return GetBool("SaveInstantMessageHistory", false); } set { SetBool("SaveInstantMessageHistory", value); } }
         public static bool ShowGravatars { get { return GetBool("ShowGravatars", false); } set { SetBool("ShowGravatars", value); } }
         public static bool ShowDiffmarkersByDefault { get { return GetBool("ShowDiffmarkersByDefault", false); } set { SetBool("ShowDiffmarkersByDefault", value); } }
+
+        /// <summary>Raised (on the thread that set it) when UseFixedFont changes, so that open text views switch font.</summary>
+        public static event EventHandler UseFixedFontChanged;
+
+        /// <summary>Texts are shown in a fixed-width font.</summary>
+        public static bool UseFixedFont
+        {
+            get { return GetBool("UseFixedFont", false); }
+            set
+            {
+                bool changed = value != UseFixedFont;
+                SetBool("UseFixedFont", value);
+                EventHandler handler = UseFixedFontChanged;
+                if (changed && handler != null)
+                    handler(null, EventArgs.Empty);
+            }
+        }
         public static bool SaveLayout { get { return GetBool("SaveLayout", true); } set { SetBool("SaveLayout", value); } }
         public static bool RememberConnections { get { return GetBool("RememberConnections", false); } set { SetBool("RememberConnections", value); } }
         public static bool UseOfflineCache { get { return GetBool("UseOfflineCache", false); } set { SetBool("UseOfflineCache", value); } }

@@ -135,14 +135,15 @@ namespace SharpKom.GUI
             #endregion
             #region measure heights, because headerlines might contain multiple lines
 
-            foreach (var headerline in this.messageContent.HeaderLines)
+            var headerLines = this.messageContent.HeaderLines;
+            foreach (var headerline in headerLines)
             {
                 var sizeStr = g.MeasureString(headerline.LineCaption, currentFont, (int)(textWidth / 2 - 2 * border));
                 captionWidth = Math.Max(captionWidth, (float)Math.Ceiling(sizeStr.Width));
             }
 
 
-            foreach (var headerline in this.messageContent.HeaderLines)
+            foreach (var headerline in headerLines)
             {
                 var sizeStr = g.MeasureString(headerline.LineCaption, currentFont, (int)captionWidth);
                 float currentLineHeight = sizeStr.Height;
@@ -206,7 +207,7 @@ namespace SharpKom.GUI
                         {
                             var currentHeight = 0f;
                             this.lastHeaderLineContentPositions = new Dictionary<MessageTreeControl.IHeaderLineContent, RectangleF>();
-                            foreach (MessageTreeControl.HeaderLine headerLine in this.messageContent.HeaderLines)
+                            foreach (MessageTreeControl.HeaderLine headerLine in headerLines)
                             {
                                 captionArea.Height = this.Height - 2 * border - currentHeight;
                                 captionArea.Location = new PointF(contentAreaRect.X, contentAreaRect.Top + currentHeight);
@@ -348,7 +349,7 @@ namespace SharpKom.GUI
         {
             if (InvokeRequired)
             {
-                Invoke(new Action<string>(UpdateTooltipText), ttText);
+                BeginInvoke(new Action<string>(UpdateTooltipText), ttText);
                 return;
             }
             try
@@ -517,7 +518,7 @@ namespace SharpKom.GUI
         {
             if (InvokeRequired)
             {
-                Invoke(new Action<string>(UpdateTooltipAuthor), authorName);
+                BeginInvoke(new Action<string>(UpdateTooltipAuthor), authorName);
                 return;
             }
             try

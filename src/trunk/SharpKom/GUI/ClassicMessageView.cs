@@ -83,7 +83,7 @@ namespace SharpKom.GUI
             {
                 if (InvokeRequired)
                 {
-                    Invoke(new TextCollection.OnTextUpdated(this.TextCollection_TextUpdated), new object[] { text });
+                    BeginInvoke(new TextCollection.OnTextUpdated(this.TextCollection_TextUpdated), new object[] { text });
                     return;
                 }
                 try
@@ -244,6 +244,11 @@ namespace SharpKom.GUI
             this.lblInfoMessage.Visible = (infoMessage != null);
 
             this.currentTextNo = textNo;
+            if (currentContent != null)
+            {
+                currentContent.LoadingDone -= currentContent_LoadingDone;
+                currentContent.DropEvents();
+            }
             if (currentTextNo == 0)
             {
                 ClearWindow();
@@ -253,11 +258,6 @@ namespace SharpKom.GUI
 
             this.server.GetTextStatAsync(this.currentTextNo, new TextCollection.OnTextUpdated(TextCollection_TextUpdated));
 
-            if (currentContent != null)
-            {
-                currentContent.LoadingDone -= currentContent_LoadingDone;
-                currentContent.DropEvents();
-            }
             currentContent = new SharpKomMessageContent(serverView, currentTextNo);
             currentContent.LoadingDone += currentContent_LoadingDone;
             sharpKomMessageDisplayStrategy1.SetContent(currentContent);
@@ -513,7 +513,7 @@ namespace SharpKom.GUI
 
         protected override void Dispose(bool disposing)
         {
-            sharpKomMessageDisplayStrategy1.Dispose();
+            if (disposing) sharpKomMessageDisplayStrategy1.Dispose();
 
             if (disposing && (components != null))
             {
@@ -606,8 +606,8 @@ namespace SharpKom.GUI
             // 
             // sharpKomMessageDisplayStrategy1
             // 
-            this.sharpKomMessageDisplayStrategy1.DisplayDiff = false;
-            this.sharpKomMessageDisplayStrategy1.DisplayRot13 = true;
+            this.sharpKomMessageDisplayStrategy1.DisplayDiff = Options.ShowDiffmarkersByDefault;
+            this.sharpKomMessageDisplayStrategy1.DisplayRot13 = false;
             this.sharpKomMessageDisplayStrategy1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.sharpKomMessageDisplayStrategy1.HasTextAreaFocus = false;
             this.sharpKomMessageDisplayStrategy1.Location = new System.Drawing.Point(0, 56);

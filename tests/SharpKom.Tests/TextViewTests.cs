@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using SharpKom.GUI;
+using SharpKom.Requests;
+using SharpKom.Server;
+using SharpKom.Types;
+using WhelkMud.WindowOutput;
+using Xunit;
+
+namespace SharpKom.Tests
+{
+    /// <summary>The classic text view on a private lyskomd: header, body, comments, rot13, diff, links.</summary>
+    [Collection("LysKOM server")]
+    public class TextViewTests
+    {
+        readonly LysKomServerFixture kom;
+
+        public TextViewTests(LysKomServerFixture kom)
+        {
+            this.kom = kom;
+            TestEnvironment.UseFreshPreferences();
+        }
+
+        static T Call<T>(Server.Server server, T request) where T : Request
+        {
+            var sync = new SynchronousRequestAggregator(new Request[] { request });
+            server.Send(request);
+            sync.EndRequest();
+            Assert.False(request.error.isError, Errors.ErrorMessage(request.error));
+            return request;
+        }
+
+        static uint Write(Server.Server writer, uint conf, string body, uint commentTo = 0)
+        {
+            var misc = new List<Misc_Info_1> { new Misc_Info_1 { Item = new Misc_Info_1.recipient { Item = conf } } };
+            if (commentTo != 0)
+                misc.Add(new Misc_Info_1 { Item = new Misc_Info_1.comment_to { Item = commentTo } });
+            var aux = new[] { new Aux_Item_Input_10 { TagAsEnum = Aux_Item_Tags.content_type, data = "text/plain", flags = new Aux_Item_Flags_10() } };
+            return Call(writer, new create_text_10 { text = body, misc_info = misc, aux_items = aux }).response;
+        }
+
+        /// <summary>What the header drew (its contents found by hit-testing the last paint).</summary>
+        static HashSet<string> HeaderContents(SharpKomMessageHeader header)
+        {
+            header.Refresh();
+            var found = new HashSet<string>();
+            for (int y = 0; y < header.Height; y += 2)
+                for (int x = 0; x < header.Width; x += 4)
+                {
+                    var content = header.IsHeaderLineContentInside(new Point(x, y));
+                    if (content != null)
+                        found.Add(content.Content);
+                }
+            return found;
+        }
+
+        static int ColorAt(ExtendedRichTextBox body, string what)
+        {
+            body.Select(body.Text.IndexOf(what), 1);
+            return body.SelectionColor.ToArgb();
+        }
+
+        [Fact]
+        public void ClassicViewShowsHeaderBodyCommentsRot13DiffAndLinks()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 8), writerName = "Writer " + id, confName = "Conf " + id;
+            kom.CreatePerson(writerName, "pw");
+            var writer = kom.Login(writerName, "pw");
+            uint conf = Call(writer, new create_conf_10 { name = confName }).response;
+            uint parent = Write(writer, conf, "Subject line\nFirst paragraph.\n");
+            uint comment = Write(writer, conf, "Re: Subject line\nFirst paragraph.\nSee 1234567 for more.\n", parent);
+
+            var server = kom.Login(writerName, "pw");
+            using (var mainForm = new MainForm())
+            using (var form = new Form { Size = new Size(800, 600) })
+            {
+                var serverView = new ServerView(mainForm, server);
+                var view = new ClassicMessageView { Dock = DockStyle.Fill };
+                view.RequestServerView += (s, e) => e.Item = serverView;
+                form.Controls.Add(view);
+                form.Show();
+                var strategy = view.Controls.OfType<SharpKomMessageDisplayStrategy>().Single();
+                var header = strategy.Controls.OfType<SharpKomMessageHeader>().Single();
+                var body = (ExtendedRichTextBox)strategy.TextArea;
+                var comments = (Panel)view.Controls.Find("commentsPanel", false).Single();
+
+                view.SetCurrentText(parent, null);
+                Assert.True(TestEnvironment.WaitFor(() => body.Text == "First paragraph.\n"), "[" + body.Text + "]");
+                Assert.True(TestEnvironment.WaitFor(() => HeaderContents(header).IsSupersetOf(new[] { writerName, confName, "Subject line" })), string.Join("|", HeaderContents(header)));
+                Assert.True(TestEnvironment.WaitFor(() => comments.Controls.OfType<MiniTextDisplay>().Any(m => m.TextNo == comment
+                    && m.Text.StartsWith("K" + comment + " by " + writerName) && m.Text.Contains("See 1234567"))), string.Join("|", comments.Controls.OfType<MiniTextDisplay>().Select(m => m.TextNo + ":" + m.Text)));
+
+                view.DisplayRot13 = true;
+                Assert.Equal("Svefg cnentencu.\n", body.Text);
+                view.DisplayRot13 = false;
+                Assert.Equal("First paragraph.\n", body.Text);
+
+                view.SetCurrentText(comment, null);
+                Assert.True(TestEnvironment.WaitFor(() => body.Text.Contains("See 1234567 for more.")), body.Text);
+                Assert.Equal(body.ForeColor.ToArgb(), ColorAt(body, "See"));
+                Assert.Equal(Color.Blue.ToArgb(), ColorAt(body, "1234567"));
+                Assert.True(body.SelectionFont.Underline);
+                Assert.NotEqual(Color.Blue.ToArgb(), ColorAt(body, "for more"));
+
+                view.DisplayDiff = true;
+                Assert.True(TestEnvironment.WaitFor(() => ColorAt(body, "See") == Color.FromArgb(0, 128, 0).ToArgb()));
+                Assert.Equal(body.ForeColor.ToArgb(), ColorAt(body, "First"));
+                view.DisplayDiff = false;
+                Assert.Equal(body.ForeColor.ToArgb(), ColorAt(body, "See"));
+
+                string variable = body.Font.Name;
+                Options.UseFixedFont = true;
+                Assert.NotEqual(variable, body.Font.Name);
+                Assert.Contains("See 1234567 for more.", body.Text);
+                Options.UseFixedFont = false;
+                view.Dispose();
+                serverView.Dispose();
+            }
+        }
+    }
+}
