@@ -11,22 +11,6 @@ using Xunit;
 
 namespace SharpKom.Tests
 {
-    [Call(88)]
-    public class create_conf_10 : Request
-    {
-        public HOLLERITH name;
-        public Extended_Conf_Type_1 type = new Extended_Conf_Type_1();
-        public ARRAY<Aux_Item_Input_10> aux_items = new Aux_Item_Input_10[0];
-        public INT16 response;
-    }
-
-    [Call(57)]
-    public class set_user_area_2 : Request
-    {
-        public INT16 pers_no;
-        public INT32 user_area;
-    }
-
     /// <summary>The cache and the reading model against a private lyskomd: a writer writes, a reader reads.</summary>
     [Collection("LysKOM server")]
     public class CacheTests

@@ -18,8 +18,8 @@ namespace SharpKom.Tests
                 form.Show();
                 Application.DoEvents();
                 var menu = form.MainMenuStrip;
-                Assert.Equal(new[] { "&File", "&Tools", "&Help" }, menu.Items.Cast<ToolStripItem>().Select(i => i.Text));
-                var help = (ToolStripMenuItem)menu.Items[2];
+                Assert.Equal(new[] { "&File", "&Commands", "&Tools", "&Help" }, menu.Items.Cast<ToolStripItem>().Select(i => i.Text));
+                var help = (ToolStripMenuItem)menu.Items[3];
                 Assert.Equal(new[] { "&About...", "&Check for new version..." }, help.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
                 Assert.Equal("Not connected", form.StatusText);
             }

@@ -12,7 +12,7 @@ using WeifenLuo.WinFormsUI.Docking;
 namespace SharpKom.GUI
 {
     /// <summary>The main window: menus, the dock panel that holds the server views and tool windows, and the status bar.</summary>
-    public class MainForm : Form, ILanguageControl
+    public partial class MainForm : Form, ILanguageControl
     {
         private static readonly Size DefaultWindowSize = new Size(1000, 700);
 
@@ -67,6 +67,7 @@ namespace SharpKom.GUI
             trayIcon.Text = Text;
             trayIcon.MouseClick += delegate { RestoreFromTray(); };
 
+            InitializeCommands();
             InitializeStrings();
             LoadLayout();
             if (Options.StartAsMinimized)
@@ -86,6 +87,7 @@ namespace SharpKom.GUI
             mnuHelp.Text = LanguageManager.GetString("Mnu_Help");
             mnuAbout.Text = LanguageManager.GetString("Mnu_About");
             mnuCheckVersion.Text = LanguageManager.GetString("Mnu_CheckVersion");
+            InitializeCommandStrings();
             ShowActiveStatus();
         }
 
@@ -160,6 +162,7 @@ namespace SharpKom.GUI
             serverView.StatusChanged += delegate { ShowActiveStatus(); };
             serverView.FormClosed += delegate { ShowActiveStatus(); };
             serverView.Show(dockPanel, DockState.Document);
+            serverView.EnterNavigationMode();
             ShowActiveStatus();
         }
 

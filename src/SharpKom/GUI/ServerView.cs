@@ -5,7 +5,7 @@ using WeifenLuo.WinFormsUI.Docking;
 namespace SharpKom.GUI
 {
     /// <summary>The window of one logged-in server, docked as a document in the main window.</summary>
-    public partial class ServerView : DockContent
+    public partial class ServerView : DockContent, ILanguageControl
     {
         public delegate void OnStatusChanged(string message);
 
@@ -24,6 +24,13 @@ namespace SharpKom.GUI
             BackColor = Options.Colors.CommonBackColor;
             Icon = Properties.Resources.SharpKom;
             SetStatus(string.Format(LanguageManager.GetString("Status_LoggedIn"), server.MyName, server.ServerName));
+            InitializeReading();
+            InitializeDisplay();
+        }
+
+        public void InitializeStrings()
+        {
+            InitializeReadingStrings();
         }
 
         public Server.Server Server
@@ -57,6 +64,7 @@ namespace SharpKom.GUI
 
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
+            server.UnreadChanged -= Server_UnreadChanged;
             server.DisconnectServer(true);
             base.OnFormClosed(e);
         }

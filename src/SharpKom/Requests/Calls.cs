@@ -122,6 +122,12 @@ namespace SharpKom.Requests
         public INT32 comment_to;
     }
 
+    [Call(35)]
+    public class get_time_1 : Request
+    {
+        public Time_1 response;
+    }
+
     [Call(37)]
     public class add_footnote_1 : Request
     {
@@ -148,6 +154,13 @@ namespace SharpKom.Requests
     {
         public INT16 pers_no;
         public Person_1 response;
+    }
+
+    [Call(57)]
+    public class set_user_area_2 : Request
+    {
+        public INT16 pers_no;
+        public INT32 user_area;
     }
 
     [Call(62)]
@@ -281,6 +294,15 @@ namespace SharpKom.Requests
         public ARRAY<Misc_Info_1> misc_info;
         public ARRAY<Aux_Item_Input_10> aux_items;
         public INT32 response;
+    }
+
+    [Call(88)]
+    public class create_conf_10 : Request
+    {
+        public HOLLERITH name;
+        public Extended_Conf_Type_1 type = new Extended_Conf_Type_1();
+        public ARRAY<Aux_Item_Input_10> aux_items = new Aux_Item_Input_10[0];
+        public INT16 response;
     }
 
     [Call(89)]
