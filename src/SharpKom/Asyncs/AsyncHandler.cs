@@ -32,6 +32,14 @@ namespace SharpKom.Asyncs
         public INT32 session_no;
     }
 
+    [Async(12)]
+    public class async_send_message_1
+    {
+        public INT16 recipient;
+        public INT16 sender;
+        public HOLLERITH message;
+    }
+
     [Async(13)]
     public class async_logout_1
     {
@@ -95,6 +103,7 @@ namespace SharpKom.Asyncs
         public event Action<async_i_am_on_1> async_i_am_on_1;
         public event Action<async_login_1> async_login_1;
         public event Action<async_logout_1> async_logout_1;
+        public event Action<async_send_message_1> async_send_message_1;
         public event Action<async_new_motd_11> async_new_motd_11;
         public event Action<async_deleted_text_10> async_deleted_text_10;
         public event Action<async_new_text_10> async_new_text_10;

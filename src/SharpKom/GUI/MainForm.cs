@@ -136,6 +136,8 @@ namespace SharpKom.GUI
                     server.Connect();
                     connected = true;
                     server.Login();
+                    if (Options.UseOfflineCache)
+                        server.LoadOfflineCache(ServerView.OfflineCacheFile(server));
                 }
                 catch (Exception ex)
                 {
@@ -251,11 +253,37 @@ namespace SharpKom.GUI
             }
         }
 
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            if (!Options.RememberConnections)
+                return;
+            foreach (string line in Options.RememberedConnections.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] fields = line.Split('\t');
+                AddServerView(new ConnectionInfo
+                {
+                    serverName = fields[0],
+                    portNo = int.Parse(fields[1]),
+                    userNameOrNumber = fields[2],
+                    password = fields[3],
+                    invisible = bool.Parse(fields[4])
+                });
+            }
+        }
+
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             base.OnFormClosing(e);
-            if (!e.Cancel && Options.SaveLayout)
+            if (e.Cancel)
+                return;
+            if (Options.SaveLayout)
                 SaveLayout();
+            Options.RememberedConnections = !Options.RememberConnections ? "" : string.Join("\n", ServerViews.Select(view =>
+                string.Join("\t", view.Server.ServerName, view.Server.ConnectionInfo.portNo.ToString(), view.Server.MyNumber.ToString(),
+                    view.Server.ConnectionInfo.password, view.Server.ConnectionInfo.invisible.ToString())).ToArray());
+            foreach (var view in ServerViews.ToList())
+                view.Close();
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)

@@ -163,6 +163,9 @@ namespace SharpKom.GUI
             set { SetValue("KnownServers", string.Join("\n", value)); }
         }
 
+        /// <summary>The servers open at exit, reopened at start when RememberConnections is on: one line each, "host TAB port TAB person TAB password TAB invisible".</summary>
+        public static string RememberedConnections { get { return GetValue("RememberedConnections", ""); } set { SetValue("RememberedConnections", value); } }
+
         /// <summary>The main window's dock layout, as the DockPanel writes it; empty when none is saved.</summary>
         public static string DockLayout { get { return GetValue("DockLayout", ""); } set { SetValue("DockLayout", value); } }
 

@@ -136,6 +136,9 @@ namespace SharpKom.GUI
             {
                 SetNewText(next);
                 server.MarkAsRead(next);
+                if (!Options.LowBandwidth)
+                    foreach (uint coming in server.MemberConferences[server.CurrentConferenceNo].UnreadTexts.Where(t => t != next).Take(3))
+                        server.GetCompleteTextAsync(coming, null);
                 SetStatus(string.Format(LanguageManager.GetString("Status_Reading"), next, server.MemberConferences[server.CurrentConferenceNo].Name,
                     server.MemberConferences[server.CurrentConferenceNo].UnreadCount));
                 return;

@@ -26,6 +26,7 @@ namespace SharpKom.GUI
             SetStatus(string.Format(LanguageManager.GetString("Status_LoggedIn"), server.MyName, server.ServerName));
             InitializeReading();
             InitializeDisplay();
+            InitializeMessages();
         }
 
         public void InitializeStrings()
@@ -64,6 +65,8 @@ namespace SharpKom.GUI
 
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
+            DropMessages();
+            SaveOfflineCache();
             server.UnreadChanged -= Server_UnreadChanged;
             server.DisconnectServer(true);
             base.OnFormClosed(e);
