@@ -7,7 +7,6 @@ using SharpKom.Types;
 using SharpKom.Requests;
 using WeifenLuo.WinFormsUI.Docking;
 using SharpKom.Cache;
-using SharpKom.GUI.Panels;
 using System.Diagnostics;
 using WhelkMud.WindowOutput;
 
@@ -580,8 +579,8 @@ namespace SharpKom.GUI
                 else
                 {
                     get_text_1 get_Text = request as get_text_1;
-                    this.txtMOTDSubject.Text = Text.SubjectFromTextData((string)get_Text.response);
-                    this.txtMOTDArticle.Text = Text.TextContentFromTextData((string)get_Text.response);
+                    this.txtMOTDSubject.Text = Cache.Text.SubjectFromTextData((string)get_Text.response);
+                    this.txtMOTDArticle.Text = Cache.Text.TextContentFromTextData((string)get_Text.response);
                 }
             }
         }

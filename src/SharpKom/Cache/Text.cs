@@ -199,23 +199,6 @@ namespace SharpKom.Cache
         }
     }
 
-    /// <summary>
-    /// ConfInfoControl writes Text.SubjectFromTextData(...) inside a control, where Text is the
-    /// control's string property; these let that call reach the static helpers of Cache.Text.
-    /// </summary>
-    public static class TextDataExtensions
-    {
-        public static string SubjectFromTextData(this string ignored, string textData)
-        {
-            return Text.SubjectFromTextData(textData);
-        }
-
-        public static string TextContentFromTextData(this string ignored, string textData)
-        {
-            return Text.TextContentFromTextData(textData);
-        }
-    }
-
     /// <summary>The texts of one login, by number; any thread.</summary>
     public class TextCollection
     {
