@@ -37,7 +37,7 @@ namespace SharpKom.GUI
                 }).Show(this);
         }
 
-        /// <summary>Asks for a name, creates a conference with it on the server and opens its info window.</summary>
+        /// <summary>Asks for a name, creates a conference with it on the server and opens its info window (when its name is known).</summary>
         public void CreateConference()
         {
             new StringInput(LanguageManager.GetString("CreateConference_Title"), LanguageManager.GetString("CreateConference_Description"), "", name =>
@@ -46,8 +46,11 @@ namespace SharpKom.GUI
                 request.Complete += StatusHandler(string.Format(LanguageManager.GetString("Status_ConferenceCreated"), name)).OnComplete;
                 request.Complete += delegate
                 {
-                    if (!request.error.isError)
-                        RunOnUI(() => ShowConfInfo(request.response));
+                    if (request.error.isError)
+                        return;
+                    var stat = new get_uconf_stat_8 { conference = request.response };
+                    stat.Complete += delegate { RunOnUI(() => ShowConfInfo(request.response)); };
+                    server.Send(stat);
                 };
                 server.Send(request);
             }).Show(this);

@@ -98,9 +98,14 @@ namespace SharpKom.GUI
                 action();
         }
 
-        /// <summary>Shows a text and puts it in the history.</summary>
+        /// <summary>Shows a text and puts it in the history; from any thread (the conference info window calls it from replies).</summary>
         public void SetNewText(uint textNo)
         {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action<uint>(SetNewText), textNo);
+                return;
+            }
             if (historyIndex < history.Count - 1)
                 history.RemoveRange(historyIndex + 1, history.Count - historyIndex - 1);
             history.Add(textNo);
