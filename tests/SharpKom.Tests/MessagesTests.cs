@@ -33,11 +33,12 @@ namespace SharpKom.Tests
             writer = kom.Login(LysKomServerFixture.AdminName);
         }
 
-        MainForm Open()
+        /// <summary>The main window, logged in as the reader unless the remembered connection does it.</summary>
+        MainForm Open(bool login = true)
         {
             var form = new MainForm();
             form.Show();
-            if (!form.ServerViews.Any())
+            if (login)
                 form.AddServerView(kom.InfoFor(readerName, "pw"));
             Assert.True(TestEnvironment.WaitFor(() => form.ActiveServerView != null && form.ActiveServerView.Server.UnreadLoaded));
             return form;
@@ -80,7 +81,7 @@ namespace SharpKom.Tests
                 form.Close();
             }
             Assert.Single(Directory.GetFiles(preferences, "OfflineCache*.xml"));
-            using (var form = Open())
+            using (var form = Open(false))
             {
                 var server = form.ServerViews.Single().Server;
                 Assert.Equal(readerName, server.MyName);

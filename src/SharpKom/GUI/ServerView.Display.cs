@@ -15,6 +15,8 @@ namespace SharpKom.GUI
             classic.Dock = DockStyle.Fill;
             splitter.Panel2.Controls.Add(classic);
             display = classic;
+            server.TextUpdated += display.TextCollection_TextUpdated;
+            FormClosed += delegate { server.TextUpdated -= display.TextCollection_TextUpdated; };
         }
 
         /// <summary>Puts the keyboard focus where keys are commands (not in the text).</summary>
