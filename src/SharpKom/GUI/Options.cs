@@ -132,6 +132,7 @@ namespace SharpKom.GUI
         public static bool MinimizeToTray { get { return GetBool("MinimizeToTray", false); } set { SetBool("MinimizeToTray", value); } }
         public static bool SaveInstantMessageHistory { get { return GetBool("SaveInstantMessageHistory", false); } set { SetBool("SaveInstantMessageHistory", value); } }
         public static bool ShowGravatars { get { return GetBool("ShowGravatars", false); } set { SetBool("ShowGravatars", value); } }
+        public static bool ShowThreadTree { get { return GetBool("ShowThreadTree", false); } set { SetBool("ShowThreadTree", value); } }
         public static bool ShowDiffmarkersByDefault { get { return GetBool("ShowDiffmarkersByDefault", false); } set { SetBool("ShowDiffmarkersByDefault", value); } }
 
         /// <summary>Raised (on the thread that set it) when UseFixedFont changes, so that open text views switch font.</summary>

@@ -65,6 +65,7 @@ namespace SharpKom.GUI
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             server.UnreadChanged -= Server_UnreadChanged;
+            server.TextUpdated -= Server_TextUpdated;
             server.DisconnectServer(true);
             base.OnFormClosed(e);
         }
