@@ -68,6 +68,7 @@ namespace SharpKom.GUI
             DropMessages();
             SaveOfflineCache();
             server.UnreadChanged -= Server_UnreadChanged;
+            server.TextUpdated -= Server_TextUpdated;
             server.DisconnectServer(true);
             base.OnFormClosed(e);
         }
