@@ -37,7 +37,7 @@ namespace SharpKom.GUI {
 
         private void FillAuxItemsList() {
             cboAuxTags.Items.Clear();
-            foreach (Aux_Item_Tags aux_item in Enum.GetValues(typeof(Aux_Item_Tags))) {
+            foreach (Aux_Item_Tags aux_item in Enum.GetValues(typeof(Aux_Item_Tags)).Cast<Aux_Item_Tags>().Distinct()) {
                 if (AuxItemTypeMap.IsAuxTypeAllowed((uint)aux_item, AuxItemTypeMap.AuxItemApplyTo.Text)) {
                     String enumName = Enum.GetName(typeof(Aux_Item_Tags), aux_item);
                     cboAuxTags.Items.Add(enumName);
@@ -211,7 +211,7 @@ namespace SharpKom.GUI {
 
             get_person_stat_1 req = request as get_person_stat_1;
             long noOfTexts = (uint)req.response.no_of_created_texts;
-            long first_localNo = noOfTexts - (uint)numericLastNumberOfTexts.Value;
+            long first_localNo = (uint)req.response.first_created_local_no + noOfTexts - (uint)numericLastNumberOfTexts.Value;
             if (first_localNo < (uint)req.response.first_created_local_no) {
                 first_localNo = (uint)req.response.first_created_local_no;
             }
@@ -274,7 +274,7 @@ namespace SharpKom.GUI {
             request.Complete -= firstUnusedRequest_Complete;
             first_unused_text_no_11 first_unused = request as first_unused_text_no_11;
 
-            for (uint textNo = (uint)first_unused.response - (uint)numericLastNumberOfTexts.Value; textNo < first_unused.response; textNo++)
+            for (uint textNo = (uint)Math.Max(0, (uint)first_unused.response - numericLastNumberOfTexts.Value); textNo < first_unused.response; textNo++)
             if (textNo > 0) {
                 SearchOneText(textNo);
             }
