@@ -27,6 +27,7 @@ namespace SharpKom.GUI
                 var control = new SearchTextsControl { Dock = DockStyle.Fill };
                 control.SetServerView(serverView);
                 ClientSize = control.Size;
+                StartPosition = FormStartPosition.CenterScreen;
                 Controls.Add(control);
                 Text = string.Format(LanguageManager.GetString("FindTexts_Title"), serverView.Server.ServerName);
                 Icon = Properties.Resources.SharpKom;
