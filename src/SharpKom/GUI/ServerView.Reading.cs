@@ -117,6 +117,12 @@ namespace SharpKom.GUI
         {
             CurrentTextNo = textNo;
             ShowTextInView(textNo);
+            if (IsHandleCreated)
+                BeginInvoke(new Action(delegate
+                {
+                    if (!mainForm.IsTyping())
+                        EnterNavigationMode();
+                }));
         }
 
         public void NavigateBackTextHistory()
