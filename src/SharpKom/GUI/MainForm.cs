@@ -188,8 +188,39 @@ namespace SharpKom.GUI
                 dialog.Text = mnuOptions.Text.Replace("&", "").TrimEnd('.');
                 dialog.AddPage("General", new PageMain());
                 dialog.AddPage("Network", new PageNetwork());
+                foreach (var view in ServerViews)
+                    AddServerPages(dialog, view.Server, view.SetStatus);
                 dialog.ShowDialog(this);
             }
+        }
+
+        /// <summary>
+        /// Adds the settings pages of one server, named with the server's name. On OK or Apply the
+        /// changed pages write into a copy of the user area, which is saved on the server if it
+        /// changed; <paramref name="report"/> gets the outcome on the reader thread. The pages stop
+        /// listening to the server when the dialog closes.
+        /// </summary>
+        internal static void AddServerPages(FirefoxDialog.PageDialog dialog, Server.Server server, Action<string> report)
+        {
+            var pages = new PageServerCommonSubpage[] { new PageServerFriendsidiots(server), new PageServerConferencefilters(server), new PageServerMarktypes(server) };
+            var names = new[] { "PageServer_FriendsIdiots", "PageServer_Filters", "PageServer_MarkTypes" };
+            for (int i = 0; i < pages.Length; i++)
+                dialog.AddPage(string.Format(LanguageManager.GetString(names[i]), server.ServerName), pages[i]);
+            dialog.Applied += delegate
+            {
+                var userArea = new Server.UserArea.UserArea(server.CurrentUserArea.ToText());
+                foreach (var page in pages.Where(p => p.ContentChanged))
+                    page.ApplyChanges(userArea);
+                if (userArea.ToText() != server.CurrentUserArea.ToText())
+                    server.SaveUserArea(userArea, request => report(request.error.isError
+                        ? string.Format(LanguageManager.GetString("Status_SettingsNotSaved"), server.ServerName, Errors.ErrorMessage(request.error))
+                        : string.Format(LanguageManager.GetString("Status_SettingsSaved"), server.ServerName)));
+            };
+            dialog.FormClosed += delegate
+            {
+                foreach (var page in pages)
+                    page.UnSubscribeEvents();
+            };
         }
 
         protected override void OnResize(EventArgs e)

@@ -86,6 +86,7 @@ namespace SharpKom.GUI
 			this.btnClearCurrentTypeName.TabIndex = 4;
 			this.btnClearCurrentTypeName.Text = "Clea&r name";
 			this.btnClearCurrentTypeName.UseVisualStyleBackColor = true;
+			this.btnClearCurrentTypeName.Click += new System.EventHandler(this.btnClearCurrentTypeName_Click);
 			// 
 			// btnSelectAllAutoReviewMarks
 			// 
@@ -118,6 +119,7 @@ namespace SharpKom.GUI
 			this.btnClearAllTypeNames.TabIndex = 5;
 			this.btnClearAllTypeNames.Text = "Clear a&ll names";
 			this.btnClearAllTypeNames.UseVisualStyleBackColor = true;
+			this.btnClearAllTypeNames.Click += new System.EventHandler(this.btnClearAllTypeNames_Click);
 			// 
 			// btnClearAllAutoReviewMarks
 			// 
@@ -140,6 +142,7 @@ namespace SharpKom.GUI
 			this.listAutoReviewMarkTypes.Name = "listAutoReviewMarkTypes";
 			this.listAutoReviewMarkTypes.Size = new System.Drawing.Size(601, 379);
 			this.listAutoReviewMarkTypes.TabIndex = 0;
+			this.listAutoReviewMarkTypes.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.listAutoReviewMarkTypes_ItemCheck);
 			// 
 			// PageServerMarktypes
 			// 
@@ -265,6 +268,22 @@ namespace SharpKom.GUI
 				}
 			);
 			stringinput.Show(this);
+		}
+
+		private void btnClearCurrentTypeName_Click(object sender, EventArgs e)
+		{
+			int typeVal = this.listAutoReviewMarkTypes.SelectedIndex;
+			if (typeVal < 0)
+				return;
+			this.listAutoReviewMarkTypes.Items[typeVal] = typeVal.ToString();
+			contentChanged = true;
+		}
+
+		private void btnClearAllTypeNames_Click(object sender, EventArgs e)
+		{
+			for (int i = 0; i <= 255; i++)
+				this.listAutoReviewMarkTypes.Items[i] = i.ToString();
+			contentChanged = true;
 		}
 
 		private string GetTypeNameFromList(int typeVal)

@@ -126,25 +126,36 @@ namespace SharpKom.GUI
                 ShowText(history[++historyIndex]);
         }
 
-        /// <summary>Space: scrolls the shown text if there is more of it, else shows the next unread text (and marks it read), else goes on to the next conference with unread texts.</summary>
+        /// <summary>
+        /// Space: scrolls the shown text if there is more of it, else shows the next unread text (and
+        /// marks it read; texts by morons are skipped if the user area says so), else goes on to the
+        /// next conference with unread texts, else shows a marked text of an auto-reviewed mark type.
+        /// </summary>
         public void ProcessSpace()
         {
             if (TryScrollText())
                 return;
-            uint next = server.NextUnreadText();
-            if (next != 0)
+            server.NextUnreadText(next => RunOnUI(delegate
             {
-                SetNewText(next);
-                server.MarkAsRead(next);
-                SetStatus(string.Format(LanguageManager.GetString("Status_Reading"), next, server.MemberConferences[server.CurrentConferenceNo].Name,
-                    server.MemberConferences[server.CurrentConferenceNo].UnreadCount));
-                return;
-            }
-            uint conf = server.NextUnreadConference();
-            if (conf != 0)
-                GotoConference(conf);
-            else
-                SetStatus(LanguageManager.GetString("Status_NoUnread"));
+                if (next != 0)
+                {
+                    SetNewText(next);
+                    server.MarkAsRead(next);
+                    SetStatus(string.Format(LanguageManager.GetString("Status_Reading"), next, server.MemberConferences[server.CurrentConferenceNo].Name,
+                        server.MemberConferences[server.CurrentConferenceNo].UnreadCount));
+                    return;
+                }
+                uint conf = server.NextUnreadConference();
+                if (conf != 0)
+                    GotoConference(conf);
+                else
+                    server.NextAutoReviewText(review => RunOnUI(delegate
+                    {
+                        if (review != 0)
+                            SetNewText(review);
+                        SetStatus(review != 0 ? string.Format(LanguageManager.GetString("Status_AutoReview"), review) : LanguageManager.GetString("Status_NoUnread"));
+                    }));
+            }));
         }
 
         /// <summary>Asks for a text number and shows that text.</summary>

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using SharpKom.Asyncs;
 using SharpKom.Requests;
+using SharpKom.Types;
 
 namespace SharpKom.Server
 {
@@ -9,6 +12,8 @@ namespace SharpKom.Server
     {
         volatile UserArea.UserArea currentUserArea = new UserArea.UserArea();
         volatile UserArea.UserAreaCache currentUserAreaCache = new UserArea.UserAreaCache(null);
+        uint savedUserAreaTextNo;
+        HashSet<uint> autoReviewed = new HashSet<uint>();
 
         /// <summary>My user area (its text read as ISO-8859-1); empty when I have none. Never null.</summary>
         public UserArea.UserArea CurrentUserArea
@@ -53,7 +58,7 @@ namespace SharpKom.Server
 
         void OnNewUserArea(async_new_user_area_11 message)
         {
-            if ((uint)message.pers_no != MyNumber)
+            if ((uint)message.pers_no != MyNumber || (uint)message.new_user_area == savedUserAreaTextNo)
                 return;
             var request = new get_text_1 { text = message.new_user_area };
             request.Complete += delegate
@@ -61,9 +66,114 @@ namespace SharpKom.Server
                 if (request.error.isError && (uint)message.new_user_area != 0)
                     return;
                 SetUserArea(request.error.isError ? "" : (string)request.response);
-                EventHandler<EventArgs<UserArea.UserArea>> handler = UserAreaUpdated;
-                if (handler != null)
-                    handler(this, new EventArgs<UserArea.UserArea>(currentUserArea));
+                RaiseUserAreaUpdated();
+            };
+            Send(request);
+        }
+
+        /// <summary>Each handler in turn, so that one that fails (a window closing) does not keep it from the others.</summary>
+        void RaiseUserAreaUpdated()
+        {
+            EventHandler<EventArgs<UserArea.UserArea>> handler = UserAreaUpdated;
+            if (handler == null)
+                return;
+            foreach (EventHandler<EventArgs<UserArea.UserArea>> one in handler.GetInvocationList())
+            {
+                try
+                {
+                    one(this, new EventArgs<UserArea.UserArea>(currentUserArea));
+                }
+                catch (Exception e)
+                {
+                    SharpKomLog.Log("A handler of UserAreaUpdated failed: " + e);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Stores the user area on the server: a new text of content type x-kom/user-area with no
+        /// recipients (create-text), made my user area (set-user-area); then it is CurrentUserArea and
+        /// UserAreaUpdated is raised. <paramref name="onComplete"/> (may be null) gets the call that
+        /// failed or the last one, on the reader thread.
+        /// </summary>
+        public void SaveUserArea(UserArea.UserArea userArea, Request.OnComplete onComplete)
+        {
+            string text = userArea.ToText();
+            var aux = new[] { new Aux_Item_Input_10 { TagAsEnum = Aux_Item_Tags.content_type, data = "x-kom/user-area", flags = new Aux_Item_Flags_10() } };
+            var create = new create_text_10 { text = text, misc_info = new Misc_Info_1[0], aux_items = aux };
+            create.Complete += delegate
+            {
+                if (create.error.isError)
+                {
+                    onComplete?.Invoke(create);
+                    return;
+                }
+                savedUserAreaTextNo = create.response;
+                var set = new set_user_area_2 { pers_no = MyNumber, user_area = create.response };
+                set.Complete += delegate
+                {
+                    if (!set.error.isError)
+                    {
+                        SetUserArea(text);
+                        RaiseUserAreaUpdated();
+                    }
+                    onComplete?.Invoke(set);
+                };
+                Send(set);
+            };
+            Send(create);
+        }
+
+        /// <summary>
+        /// NextUnreadText with skip-texts-by-morons: while the next text is by a moron it is marked read
+        /// unseen. Calls back with the text (0 when the conference is done): at once when the setting
+        /// is off or the status is cached, else on the reader thread.
+        /// </summary>
+        public void NextUnreadText(Action<uint> callback)
+        {
+            uint textNo = NextUnreadText();
+            if (textNo == 0 || !CurrentUserArea.SharpKomBlock.skip_texts_by_morons__OrDefault(false))
+            {
+                callback(textNo);
+                return;
+            }
+            Fetch(cache, textNo, false, text =>
+            {
+                if (text.TextStat == null || !CurrentUserAreaCache.IsMoron(text.TextStat.author))
+                {
+                    callback(textNo);
+                    return;
+                }
+                MarkAsRead(textNo);
+                NextUnreadText(callback);
+            });
+        }
+
+        /// <summary>
+        /// With nothing left to read: the lowest marked text (get-marks) whose mark type is among the
+        /// auto-review-mark-types and that has not been shown so since the login, 0 if none. Calls
+        /// back at once when no type is chosen, else on the reader thread.
+        /// </summary>
+        public void NextAutoReviewText(Action<uint> callback)
+        {
+            List<int> types = CurrentUserArea.SharpKomBlock.auto_review_mark_types__OrDefault();
+            if (types.Count == 0)
+            {
+                callback(0);
+                return;
+            }
+            var request = new get_marks_1();
+            request.Complete += delegate
+            {
+                HashSet<uint> reviewed = autoReviewed;
+                uint textNo;
+                lock (reviewed)
+                {
+                    textNo = request.error.isError ? 0 : request.response.Where(m => types.Contains((byte)m.type) && !reviewed.Contains(m.text_no))
+                        .Select(m => (uint)m.text_no).DefaultIfEmpty(0u).Min();
+                    reviewed.Add(textNo);
+                }
+                callback(textNo);
             };
             Send(request);
         }
@@ -74,6 +184,7 @@ namespace SharpKom.Server
             var c = new Cache.Cache(ServerProtocolVersion);
             cache = c;
             CurrentConferenceNo = 0;
+            autoReviewed = new HashSet<uint>();
             LoadUserArea();
             LoadMemberships(c);
         }

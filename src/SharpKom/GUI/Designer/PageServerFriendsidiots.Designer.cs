@@ -197,6 +197,7 @@ namespace SharpKom.GUI
             this.chkFilterIdiots.TabIndex = 2;
             this.chkFilterIdiots.Text = "Filter idiots";
             this.chkFilterIdiots.UseVisualStyleBackColor = true;
+            this.chkFilterIdiots.CheckedChanged += new System.EventHandler(this.anyOption_CheckedChanged);
             // 
             // PageServerFriendsidiots
             // 
