@@ -255,6 +255,7 @@ namespace SharpKom.GUI
 				typename,
 				delegate(string response)
 				{
+					bool isChecked = this.listAutoReviewMarkTypes.GetItemChecked(typeVal);
 					if (response.Length > 0)
 					{
 						this.listAutoReviewMarkTypes.Items[typeVal] = response + " (" + typeVal.ToString() + ")";
@@ -264,6 +265,7 @@ namespace SharpKom.GUI
 
 						this.listAutoReviewMarkTypes.Items[typeVal] = typeVal.ToString();
 					}
+					this.listAutoReviewMarkTypes.SetItemChecked(typeVal, isChecked);
 					contentChanged = true;
 				}
 			);
@@ -272,17 +274,22 @@ namespace SharpKom.GUI
 
 		private void btnClearCurrentTypeName_Click(object sender, EventArgs e)
 		{
-			int typeVal = this.listAutoReviewMarkTypes.SelectedIndex;
-			if (typeVal < 0)
-				return;
-			this.listAutoReviewMarkTypes.Items[typeVal] = typeVal.ToString();
-			contentChanged = true;
+			if (this.listAutoReviewMarkTypes.SelectedIndex >= 0)
+				ClearTypeName(this.listAutoReviewMarkTypes.SelectedIndex);
 		}
 
 		private void btnClearAllTypeNames_Click(object sender, EventArgs e)
 		{
 			for (int i = 0; i <= 255; i++)
-				this.listAutoReviewMarkTypes.Items[i] = i.ToString();
+				ClearTypeName(i);
+		}
+
+		/// <summary>Shows the number alone; Mono drops the check of a replaced item, so it is set again.</summary>
+		private void ClearTypeName(int typeVal)
+		{
+			bool isChecked = this.listAutoReviewMarkTypes.GetItemChecked(typeVal);
+			this.listAutoReviewMarkTypes.Items[typeVal] = typeVal.ToString();
+			this.listAutoReviewMarkTypes.SetItemChecked(typeVal, isChecked);
 			contentChanged = true;
 		}
 
