@@ -1041,7 +1041,7 @@ namespace SharpKom.GUI
             cboAuxTags.Items.Clear();
             foreach (Aux_Item_Tags auxTag in Enum.GetValues(typeof(Aux_Item_Tags)))
             {
-                if (AuxItemTypeMap.IsAuxTypeAllowed((uint)auxTag, AuxItemTypeMap.AuxItemApplyTo.text))
+                if (AuxItemTypeMap.IsAuxTypeAllowed((uint)auxTag, AuxItemTypeMap.AuxItemApplyTo.text) && !cboAuxTags.Items.Contains(Enum.GetName(typeof(Aux_Item_Tags), auxTag)))
                 {
                     var defName = Enum.GetName(typeof(Aux_Item_Tags), auxTag);
                     cboAuxTags.Items.Add(defName);
