@@ -50,7 +50,7 @@ namespace SharpKom.Tests
             using (var form = Open())
             {
                 var view = form.ActiveServerView;
-                Assert.Contains(view.ShownConferences, c => c.Key == conf && c.Value == "3");
+                Assert.True(TestEnvironment.WaitFor(() => view.ShownConferences.Any(c => c.Key == conf && c.Value == "3")));
                 var readNext = MenuItem(form, "Read next");
                 readNext.PerformClick();
                 Assert.True(TestEnvironment.WaitFor(() => view.Server.CurrentConferenceNo == conf));
