@@ -132,6 +132,7 @@ namespace SharpKom.GUI
         public static bool MinimizeToTray { get { return GetBool("MinimizeToTray", false); } set { SetBool("MinimizeToTray", value); } }
         public static bool SaveInstantMessageHistory { get { return GetBool("SaveInstantMessageHistory", false); } set { SetBool("SaveInstantMessageHistory", value); } }
         public static bool ShowGravatars { get { return GetBool("ShowGravatars", false); } set { SetBool("ShowGravatars", value); } }
+        public static bool ShowThreadTree { get { return GetBool("ShowThreadTree", false); } set { SetBool("ShowThreadTree", value); } }
         public static bool ShowDiffmarkersByDefault { get { return GetBool("ShowDiffmarkersByDefault", false); } set { SetBool("ShowDiffmarkersByDefault", value); } }
 
         /// <summary>Raised (on the thread that set it) when UseFixedFont changes, so that open text views switch font.</summary>
@@ -162,6 +163,9 @@ namespace SharpKom.GUI
             get { return GetValue("KnownServers", "").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries); }
             set { SetValue("KnownServers", string.Join("\n", value)); }
         }
+
+        /// <summary>The servers open at exit, reopened at start when RememberConnections is on: one line each, "host TAB port TAB person TAB password TAB invisible".</summary>
+        public static string RememberedConnections { get { return GetValue("RememberedConnections", ""); } set { SetValue("RememberedConnections", value); } }
 
         /// <summary>The main window's dock layout, as the DockPanel writes it; empty when none is saved.</summary>
         public static string DockLayout { get { return GetValue("DockLayout", ""); } set { SetValue("DockLayout", value); } }
