@@ -18,7 +18,7 @@ namespace SharpKom.GUI
         {
             if (this.InvokeRequired)
             {
-                this.Invoke(new Action<string>(SetMessage), message);
+                this.BeginInvoke(new Action<string>(SetMessage), message);
                 return;
             }
 

@@ -156,6 +156,20 @@ namespace SharpKom.GUI
         public static bool AutoReconnect { get { return GetBool("AutoReconnect", false); } set { SetBool("AutoReconnect", value); } }
         public static bool LowBandwidth { get { return GetBool("LowBandwidth", false); } set { SetBool("LowBandwidth", value); } }
 
+        /// <summary>Whether the who-is-on window was last maximized.</summary>
+        public static System.Windows.Forms.FormWindowState WhoIsWindowState
+        {
+            get
+            {
+                System.Windows.Forms.FormWindowState state;
+                return Enum.TryParse(GetValue("WhoIsWindowState", ""), out state) ? state : System.Windows.Forms.FormWindowState.Normal;
+            }
+            set { SetValue("WhoIsWindowState", value.ToString()); }
+        }
+
+        /// <summary>What the user last said he or she is doing.</summary>
+        public static string WhatAmIDoing { get { return GetValue("WhatAmIDoing", ""); } set { SetValue("WhatAmIDoing", value); } }
+
         /// <summary>The servers connected to before, for the Connect dialog's list; never null.</summary>
         public static string[] KnownServers
         {

@@ -111,7 +111,7 @@ namespace SharpKom.GUI {
 
 		void OnGetConfCompleted(List<Request> requests) {
 			if(InvokeRequired) {
-				Invoke(new Action<List<Request>>(OnGetConfCompleted), requests);
+				BeginInvoke(new Action<List<Request>>(OnGetConfCompleted), requests);
 				return;
 			}
 
@@ -324,8 +324,6 @@ namespace SharpKom.GUI {
 						subItem.BackColor = itemBackColor;
 					}
 				}
-
-				item.UseItemStyleForSubItems = !itemMatch;
 			}
 
 			// Find next search hit
@@ -382,7 +380,7 @@ namespace SharpKom.GUI {
 			}
 
 			for(int i = lstWhoIsOn.Items.Count - 1; i >= 0; i--) {
-				ListViewItem currItem = lstWhoIsOn.Items[(i + startIndex - 1 + lstWhoIsOn.Items.Count) % lstWhoIsOn.Items.Count];
+				ListViewItem currItem = lstWhoIsOn.Items[(i + startIndex) % lstWhoIsOn.Items.Count];
 				bool isFindMatch = IsItemFindMatch(currItem);
 				if(isFindMatch) {
 					currItem.Selected = true;

@@ -23,6 +23,12 @@ namespace SharpKom.Requests
         public HOLLERITH new_name;
     }
 
+    [Call(4)]
+    public class change_what_i_am_doing_1 : Request
+    {
+        public HOLLERITH what_am_i_doing;
+    }
+
     [Call(11)]
     public class delete_conf_1 : Request
     {
