@@ -111,7 +111,7 @@ namespace SharpKom.GUI
         }
 
         /// <summary>True while the user types into a text field: keys are then not commands.</summary>
-        private bool IsTyping()
+        internal bool IsTyping()
         {
             Control focused = this;
             while (focused is ContainerControl && ((ContainerControl)focused).ActiveControl != null)

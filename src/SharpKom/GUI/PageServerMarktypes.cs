@@ -86,6 +86,7 @@ namespace SharpKom.GUI
 			this.btnClearCurrentTypeName.TabIndex = 4;
 			this.btnClearCurrentTypeName.Text = "Clea&r name";
 			this.btnClearCurrentTypeName.UseVisualStyleBackColor = true;
+			this.btnClearCurrentTypeName.Click += new System.EventHandler(this.btnClearCurrentTypeName_Click);
 			// 
 			// btnSelectAllAutoReviewMarks
 			// 
@@ -118,6 +119,7 @@ namespace SharpKom.GUI
 			this.btnClearAllTypeNames.TabIndex = 5;
 			this.btnClearAllTypeNames.Text = "Clear a&ll names";
 			this.btnClearAllTypeNames.UseVisualStyleBackColor = true;
+			this.btnClearAllTypeNames.Click += new System.EventHandler(this.btnClearAllTypeNames_Click);
 			// 
 			// btnClearAllAutoReviewMarks
 			// 
@@ -140,6 +142,7 @@ namespace SharpKom.GUI
 			this.listAutoReviewMarkTypes.Name = "listAutoReviewMarkTypes";
 			this.listAutoReviewMarkTypes.Size = new System.Drawing.Size(601, 379);
 			this.listAutoReviewMarkTypes.TabIndex = 0;
+			this.listAutoReviewMarkTypes.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.listAutoReviewMarkTypes_ItemCheck);
 			// 
 			// PageServerMarktypes
 			// 
@@ -252,6 +255,7 @@ namespace SharpKom.GUI
 				typename,
 				delegate(string response)
 				{
+					bool isChecked = this.listAutoReviewMarkTypes.GetItemChecked(typeVal);
 					if (response.Length > 0)
 					{
 						this.listAutoReviewMarkTypes.Items[typeVal] = response + " (" + typeVal.ToString() + ")";
@@ -261,10 +265,32 @@ namespace SharpKom.GUI
 
 						this.listAutoReviewMarkTypes.Items[typeVal] = typeVal.ToString();
 					}
+					this.listAutoReviewMarkTypes.SetItemChecked(typeVal, isChecked);
 					contentChanged = true;
 				}
 			);
 			stringinput.Show(this);
+		}
+
+		private void btnClearCurrentTypeName_Click(object sender, EventArgs e)
+		{
+			if (this.listAutoReviewMarkTypes.SelectedIndex >= 0)
+				ClearTypeName(this.listAutoReviewMarkTypes.SelectedIndex);
+		}
+
+		private void btnClearAllTypeNames_Click(object sender, EventArgs e)
+		{
+			for (int i = 0; i <= 255; i++)
+				ClearTypeName(i);
+		}
+
+		/// <summary>Shows the number alone; Mono drops the check of a replaced item, so it is set again.</summary>
+		private void ClearTypeName(int typeVal)
+		{
+			bool isChecked = this.listAutoReviewMarkTypes.GetItemChecked(typeVal);
+			this.listAutoReviewMarkTypes.Items[typeVal] = typeVal.ToString();
+			this.listAutoReviewMarkTypes.SetItemChecked(typeVal, isChecked);
+			contentChanged = true;
 		}
 
 		private string GetTypeNameFromList(int typeVal)
