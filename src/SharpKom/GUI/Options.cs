@@ -151,6 +151,25 @@ namespace SharpKom.GUI
                     handler(null, EventArgs.Empty);
             }
         }
+        /// <summary>Raised (on the thread that set it) when BreakAt70 changes, so that open new texts switch.</summary>
+        public static event EventHandler BreakAt70Change;
+
+        /// <summary>New texts break their lines at 70 characters while typing and are sent as text/x-kom-basic.</summary>
+        public static bool BreakAt70
+        {
+            get { return GetBool("BreakAt70", true); }
+            set
+            {
+                bool changed = value != BreakAt70;
+                SetBool("BreakAt70", value);
+                EventHandler handler = BreakAt70Change;
+                if (changed && handler != null)
+                    handler(null, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>The charset new texts are sent in: "UTF-8", or else ISO-8859-1 (asking before UTF-8 when a text needs it).</summary>
+        public static string DefaultSendEncoding { get { return GetValue("DefaultSendEncoding", "ISO-8859-1"); } set { SetValue("DefaultSendEncoding", value); } }
         public static bool SaveLayout { get { return GetBool("SaveLayout", true); } set { SetBool("SaveLayout", value); } }
         public static bool RememberConnections { get { return GetBool("RememberConnections", false); } set { SetBool("RememberConnections", value); } }
         public static bool UseOfflineCache { get { return GetBool("UseOfflineCache", false); } set { SetBool("UseOfflineCache", value); } }
