@@ -58,6 +58,7 @@ namespace SharpKom.GUI
             view.Dock = DockStyle.Fill;
             view.Visible = false;
             splitter.Panel2.Controls.Add(view);
+            view.BringToFront();
         }
 
         private void Server_TextUpdated(Text text)
