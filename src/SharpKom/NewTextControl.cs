@@ -110,7 +110,7 @@ namespace SharpKom.GUI
             // 
             // btnCancel
             // 
-            btnCancel.Anchor = ((AnchorStyles) ((AnchorStyles.Right | AnchorStyles.Bottom)));
+            btnCancel.Anchor = ((AnchorStyles) ((AnchorStyles.Left | AnchorStyles.Bottom)));
             btnCancel.Location = new Point(3, 182);
             btnCancel.Name = "btnCancel";
             btnCancel.Size = new Size(97, 23);
@@ -132,7 +132,7 @@ namespace SharpKom.GUI
             // 
             // btnSend
             // 
-            btnSend.Anchor = ((AnchorStyles) ((AnchorStyles.Right | AnchorStyles.Bottom)));
+            btnSend.Anchor = ((AnchorStyles) ((AnchorStyles.Left | AnchorStyles.Bottom)));
             btnSend.Location = new Point(3, 211);
             btnSend.Name = "btnSend";
             btnSend.Size = new Size(97, 23);
@@ -174,7 +174,7 @@ namespace SharpKom.GUI
             // 
             // btnQuoteReply
             // 
-            btnQuoteReply.Anchor = ((AnchorStyles) ((AnchorStyles.Right | AnchorStyles.Bottom)));
+            btnQuoteReply.Anchor = ((AnchorStyles) ((AnchorStyles.Left | AnchorStyles.Bottom)));
             btnQuoteReply.Location = new Point(3, 153);
             btnQuoteReply.Name = "btnQuoteReply";
             btnQuoteReply.Size = new Size(97, 23);
@@ -186,7 +186,7 @@ namespace SharpKom.GUI
             // 
             // btnPasteAsQuoted
             // 
-            btnPasteAsQuoted.Anchor = ((AnchorStyles) ((AnchorStyles.Right | AnchorStyles.Bottom)));
+            btnPasteAsQuoted.Anchor = ((AnchorStyles) ((AnchorStyles.Left | AnchorStyles.Bottom)));
             btnPasteAsQuoted.Location = new Point(3, 124);
             btnPasteAsQuoted.Name = "btnPasteAsQuoted";
             btnPasteAsQuoted.Size = new Size(97, 23);
