@@ -1,26 +1,29 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using SharpKom.GUI;
 using SharpKom.Requests;
+using SharpKom.Server.UserArea;
 using Xunit;
 
 namespace SharpKom.Tests
 {
-    /// <summary>Who is on and what am I doing, with a second session on the server.</summary>
+    /// <summary>Who is on, what am I doing and the friends panel, with a second session on the server.</summary>
     [Collection("LysKOM server")]
     public class WhoIsOnTests
     {
         readonly LysKomServerFixture kom;
         readonly string userName = KomTest.UniqueName("User");
         readonly string friendName = KomTest.UniqueName("Friend");
+        readonly uint friend;
 
         public WhoIsOnTests(LysKomServerFixture kom)
         {
             this.kom = kom;
             TestEnvironment.UseFreshPreferences();
             kom.CreatePerson(userName, "pw");
-            kom.CreatePerson(friendName, "pw");
+            friend = kom.CreatePerson(friendName, "pw");
         }
 
         MainForm Open()
@@ -76,6 +79,35 @@ namespace SharpKom.Tests
                 whoIsOn.Close();
             }
             other.DisconnectServer(true);
+        }
+
+        [Fact]
+        public void TheFriendsPanelFollowsAFriendLoggingOutAndIn()
+        {
+            var online = kom.Login(friendName, "pw");
+            using (var form = Open())
+            {
+                var server = form.ActiveServerView.Server;
+                var area = new UserArea(server.CurrentUserArea.ToText());
+                area.SharpKomBlock.kom_friends = new List<int> { (int)friend };
+                server.SaveUserArea(area, null);
+                Assert.True(TestEnvironment.WaitFor(() => server.CurrentUserAreaCache.IsFriend(friend)));
+
+                RunCommand(form, "Friends");
+                var panel = form.dockPanel.Contents.OfType<FriendsViewer>().Single();
+                Assert.Equal(WeifenLuo.WinFormsUI.Docking.DockState.DockTop, panel.DockState);
+                var list = ListIn(panel);
+                System.Func<string, bool> shows = image => list.Items.Count == 1 && list.Items[0].Text == friendName && list.Items[0].ImageKey == image;
+                Assert.True(TestEnvironment.WaitFor(() => shows("online_16.png")));
+
+                online.DisconnectServer(true);
+                Assert.True(TestEnvironment.WaitFor(() => shows("offline.png")));
+
+                online = kom.Login(friendName, "pw");
+                KomTest.Call(online, new change_what_i_am_doing_1 { what_am_i_doing = "tillbaka" });
+                Assert.True(TestEnvironment.WaitFor(() => shows("online_16.png") && list.Items[0].SubItems[2].Text == "tillbaka"));
+            }
+            online.DisconnectServer(true);
         }
     }
 }

@@ -2,9 +2,10 @@ using SharpKom.Requests;
 
 namespace SharpKom.GUI
 {
-    /// <summary>People: who is on and what I am doing.</summary>
+    /// <summary>People: who is on, the friends panel and what I am doing.</summary>
     public partial class ServerView
     {
+        private FriendsViewer friendsViewer;
         private ChangeWhatAmIDoing changeWhatAmIDoing;
 
         /// <summary>Opens the who-is-on window for this server.</summary>
@@ -17,6 +18,17 @@ namespace SharpKom.GUI
         public void ShowWhoIsOnAsText()
         {
             new WhoIsOnCommandObject().StartWhoIsOn(server);
+        }
+
+        /// <summary>Docks the friends panel of this server (made once, then it follows the asyncs; shown before they come).</summary>
+        public void ShowFriendsViewer()
+        {
+            bool made = friendsViewer == null || friendsViewer.IsDisposed;
+            if (made)
+                friendsViewer = new FriendsViewer(this);
+            friendsViewer.Show(mainForm.dockPanel);
+            if (made)
+                friendsViewer.InitAsyncs();
         }
 
         /// <summary>Shows the window where the user says what he or she is doing.</summary>

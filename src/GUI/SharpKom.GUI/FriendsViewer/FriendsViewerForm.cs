@@ -72,6 +72,8 @@ namespace SharpKom.GUI
             server.AsyncHandler.async_logout_1 += AsyncHandler_async_logout_1;
             server.AsyncHandler.async_i_am_on_1 += AsyncHandler_async_i_am_on_1;
             server.AsyncHandler.async_new_motd_11 += AsyncHandler_async_new_motd_11;
+            RequestOnlineList();
+            RequestAllNames();
         }
 
         private void AsyncHandler_async_new_motd_11(async_new_motd_11 msg)
