@@ -142,21 +142,7 @@ namespace SharpKom.Server
 
         void RaiseTextUpdated(Text text)
         {
-            TextCollection.OnTextUpdated handler = TextUpdated;
-            if (handler == null)
-                return;
-            // One view failing must not keep the others (or the rest of the caller) from the news.
-            foreach (TextCollection.OnTextUpdated one in handler.GetInvocationList())
-            {
-                try
-                {
-                    one(text);
-                }
-                catch (Exception e)
-                {
-                    SharpKomLog.Log("A TextUpdated handler failed: " + e);
-                }
-            }
+            RaiseEach(TextUpdated, one => one(text), "TextUpdated");
         }
 
         /// <summary>Answers a get-text-stat, get-uconf-stat or get-conf-stat from the cache, on this thread; false if not cached.</summary>

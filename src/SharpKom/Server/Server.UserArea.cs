@@ -71,23 +71,9 @@ namespace SharpKom.Server
             Send(request);
         }
 
-        /// <summary>Each handler in turn, so that one that fails (a window closing) does not keep it from the others.</summary>
         void RaiseUserAreaUpdated()
         {
-            EventHandler<EventArgs<UserArea.UserArea>> handler = UserAreaUpdated;
-            if (handler == null)
-                return;
-            foreach (EventHandler<EventArgs<UserArea.UserArea>> one in handler.GetInvocationList())
-            {
-                try
-                {
-                    one(this, new EventArgs<UserArea.UserArea>(currentUserArea));
-                }
-                catch (Exception e)
-                {
-                    SharpKomLog.Log("A handler of UserAreaUpdated failed: " + e);
-                }
-            }
+            RaiseEach(UserAreaUpdated, one => one(this, new EventArgs<UserArea.UserArea>(currentUserArea)), "UserAreaUpdated");
         }
 
         /// <summary>

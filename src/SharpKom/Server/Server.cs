@@ -213,6 +213,24 @@ namespace SharpKom.Server
             ReplyReceived(request);
         }
 
+        /// <summary>Calls each handler of an event in turn, so that one that fails (a window closing) does not keep the news from the others or from the caller.</summary>
+        static void RaiseEach<T>(T handlers, Action<T> call, string eventName) where T : Delegate
+        {
+            if (handlers == null)
+                return;
+            foreach (T one in handlers.GetInvocationList())
+            {
+                try
+                {
+                    call(one);
+                }
+                catch (Exception e)
+                {
+                    SharpKomLog.Log("A handler of " + eventName + " failed: " + e);
+                }
+            }
+        }
+
         /// <summary>For the caches: a successful reply, before its Complete event.</summary>
         partial void ReplyReceived(Request request);
     }
