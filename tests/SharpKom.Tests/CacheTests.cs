@@ -27,18 +27,9 @@ namespace SharpKom.Tests
             string writerName = "Writer " + Guid.NewGuid().ToString("N").Substring(0, 8);
             kom.CreatePerson(writerName, "pw");
             writer = kom.Login(writerName, "pw");
-            conf = Call(writer, new create_conf_10 { name = "Conf " + Guid.NewGuid().ToString("N").Substring(0, 8) }).response;
+            conf = KomTest.Call(writer, new create_conf_10 { name = "Conf " + Guid.NewGuid().ToString("N").Substring(0, 8) }).response;
             Join(writer);
             Join(Login());
-        }
-
-        static T Call<T>(Server.Server server, T request) where T : Request
-        {
-            var sync = new SynchronousRequestAggregator(new Request[] { request });
-            server.Send(request);
-            sync.EndRequest();
-            Assert.False(request.error.isError, Errors.ErrorMessage(request.error));
-            return request;
         }
 
         static void Wait(Func<bool> condition)
@@ -50,7 +41,7 @@ namespace SharpKom.Tests
 
         void Join(Server.Server server)
         {
-            Call(server, new add_member_10 { conf_no = conf, pers_no = server.MyNumber, priority = 200, where = 0 });
+            KomTest.Call(server, new add_member_10 { conf_no = conf, pers_no = server.MyNumber, priority = 200, where = 0 });
         }
 
         /// <summary>The reader, logged in with every membership mapped.</summary>
@@ -63,11 +54,7 @@ namespace SharpKom.Tests
 
         uint Write(string body, uint commentTo = 0, string contentType = "text/plain")
         {
-            var misc = new List<Misc_Info_1> { new Misc_Info_1 { Item = new Misc_Info_1.recipient { Item = conf } } };
-            if (commentTo != 0)
-                misc.Add(new Misc_Info_1 { Item = new Misc_Info_1.comment_to { Item = commentTo } });
-            var aux = new[] { new Aux_Item_Input_10 { TagAsEnum = Aux_Item_Tags.content_type, data = contentType, flags = new Aux_Item_Flags_10() } };
-            return Call(writer, new create_text_10 { text = body, misc_info = misc, aux_items = aux }).response;
+            return KomTest.Write(writer, conf, body, commentTo, contentType);
         }
 
         static Cache.Text Complete(Server.Server server, uint textNo)
@@ -177,10 +164,10 @@ namespace SharpKom.Tests
             Assert.Equal("0H", server.CurrentUserArea.ToText());
             var area = new UserArea("7H5Helisp 8Hkom-x \u00e5\u00e4");
             area.SharpKomBlock.kom_friends = new List<int> { 7, 8 };
-            uint textNo = Call(server, new create_text_10 { text = area.ToText(), misc_info = new[] { new Misc_Info_1 { Item = new Misc_Info_1.recipient { Item = server.MyNumber } } }, aux_items = new Aux_Item_Input_10[0] }).response;
+            uint textNo = KomTest.Call(server, new create_text_10 { text = area.ToText(), misc_info = new[] { new Misc_Info_1 { Item = new Misc_Info_1.recipient { Item = server.MyNumber } } }, aux_items = new Aux_Item_Input_10[0] }).response;
             var updated = new ManualResetEvent(false);
             server.UserAreaUpdated += (sender, e) => updated.Set();
-            Call(server, new set_user_area_2 { pers_no = server.MyNumber, user_area = textNo });
+            KomTest.Call(server, new set_user_area_2 { pers_no = server.MyNumber, user_area = textNo });
             Assert.True(updated.WaitOne(10000));
             Assert.Equal(area.ToText(), server.CurrentUserArea.ToText());
             var again = Login();
@@ -198,7 +185,7 @@ namespace SharpKom.Tests
             string seen = null;
             var request = new get_uconf_stat_8 { conference = person };
             request.Complete += r => seen = server.MemberConferences[person].Name;
-            Call(server, request);
+            KomTest.Call(server, request);
             Assert.Equal(writer.MyName, seen);
             Assert.True(server.MemberConferences[conf].IsMember);
         }
@@ -226,14 +213,14 @@ namespace SharpKom.Tests
             uint textNo = Write("Marked\n");
             var server = Login();
             Assert.Equal(0, (int)(uint)Complete(server, textNo).TextStat.no_of_marks);
-            Call(writer, new mark_text_4 { text = textNo, mark_type = 1 });
+            KomTest.Call(writer, new mark_text_4 { text = textNo, mark_type = 1 });
             int thread = -1;
             var cached = new get_text_stat_10 { text_no = textNo };
             cached.Complete += r => thread = Thread.CurrentThread.ManagedThreadId;
             server.Send(cached);
             Assert.Equal(Thread.CurrentThread.ManagedThreadId, thread);
             Assert.Equal(0u, (uint)cached.response.no_of_marks);
-            var fresh = Call(server, new get_text_stat_10 { text_no = textNo, Info = { FlushCache = true } });
+            var fresh = KomTest.Call(server, new get_text_stat_10 { text_no = textNo, Info = { FlushCache = true } });
             Assert.Equal(1u, (uint)fresh.response.no_of_marks);
             Assert.Equal(1u, (uint)server.CachePeek.TextStatus(textNo).no_of_marks);
         }

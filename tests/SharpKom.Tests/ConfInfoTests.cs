@@ -29,11 +29,7 @@ namespace SharpKom.Tests
 
         MainForm Open()
         {
-            var form = new MainForm();
-            form.Show();
-            form.AddServerView(kom.InfoFor(userName, "pw"));
-            Assert.True(TestEnvironment.WaitFor(() => form.ActiveServerView != null && form.ActiveServerView.Server.UnreadLoaded));
-            return form;
+            return KomTest.OpenMainForm(kom.InfoFor(userName, "pw"));
         }
 
         /// <summary>Runs a command from the conference context menu, as a right-click on the conference does.</summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using SharpKom.GUI;
 using SharpKom.Requests;
 using SharpKom.Server;
 using SharpKom.Types;
@@ -35,13 +36,24 @@ namespace SharpKom.Tests
         }
 
         /// <summary>Writes "subject\nbody" to the conference, as a comment to commentTo if not 0.</summary>
-        public static uint Write(Server.Server writer, uint conf, string text, uint commentTo = 0)
+        public static uint Write(Server.Server writer, uint conf, string text, uint commentTo = 0, string contentType = "text/plain")
         {
             var misc = new List<Misc_Info_1> { new Misc_Info_1 { Item = new Misc_Info_1.recipient { Item = conf } } };
             if (commentTo != 0)
                 misc.Add(new Misc_Info_1 { Item = new Misc_Info_1.comment_to { Item = commentTo } });
-            var aux = new[] { new Aux_Item_Input_10 { TagAsEnum = Aux_Item_Tags.content_type, data = "text/plain", flags = new Aux_Item_Flags_10() } };
+            var aux = new[] { new Aux_Item_Input_10 { TagAsEnum = Aux_Item_Tags.content_type, data = contentType, flags = new Aux_Item_Flags_10() } };
             return Call(writer, new create_text_10 { text = text, misc_info = misc, aux_items = aux }).response;
+        }
+
+        /// <summary>The main window, shown, logged in as the connection info says (none: as the remembered connections say), with its unread texts mapped.</summary>
+        public static MainForm OpenMainForm(ConnectionInfo info)
+        {
+            var form = new MainForm();
+            form.Show();
+            if (info != null)
+                form.AddServerView(info);
+            Assert.True(TestEnvironment.WaitFor(() => form.ActiveServerView != null && form.ActiveServerView.Server.UnreadLoaded));
+            return form;
         }
     }
 }

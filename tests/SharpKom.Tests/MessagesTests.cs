@@ -36,12 +36,7 @@ namespace SharpKom.Tests
         /// <summary>The main window, logged in as the reader unless the remembered connection does it.</summary>
         MainForm Open(bool login = true)
         {
-            var form = new MainForm();
-            form.Show();
-            if (login)
-                form.AddServerView(kom.InfoFor(readerName, "pw"));
-            Assert.True(TestEnvironment.WaitFor(() => form.ActiveServerView != null && form.ActiveServerView.Server.UnreadLoaded));
-            return form;
+            return KomTest.OpenMainForm(login ? kom.InfoFor(readerName, "pw") : null);
         }
 
         [Fact]

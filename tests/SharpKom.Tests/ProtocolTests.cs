@@ -25,15 +25,6 @@ namespace SharpKom.Tests
             return Guid.NewGuid().ToString("N").Substring(0, 8);
         }
 
-        static T Call<T>(Server.Server server, T request) where T : Request
-        {
-            var sync = new SynchronousRequestAggregator(new Request[] { request });
-            server.Send(request);
-            sync.EndRequest();
-            Assert.False(request.error.isError, Errors.ErrorMessage(request.error));
-            return request;
-        }
-
         static ARRAY<Conf_Z_Info_7> Lookup(Server.Server server, NameLookup.LookupTypes type, string text, bool persons, bool confs)
         {
             var lookup = NameLookup.CreateLookup(type);
@@ -89,7 +80,7 @@ namespace SharpKom.Tests
         public void ConferenceStatusIsDecoded()
         {
             var server = kom.Login("5");
-            Conference_10 conf = Call(server, new get_conf_stat_10 { conf_no = 5u }).response;
+            Conference_10 conf = KomTest.Call(server, new get_conf_stat_10 { conf_no = 5u }).response;
             Assert.Equal(LysKomServerFixture.AdminName, (string)conf.name);
             Assert.True(conf.type.letterbox);
             Assert.False(conf.type.secret);
@@ -103,7 +94,7 @@ namespace SharpKom.Tests
         {
             var server = kom.Login("5");
             const string body = "Subject\nBody with å, ä and ö";
-            var create = Call(server, new create_text_10
+            var create = KomTest.Call(server, new create_text_10
             {
                 text = body,
                 misc_info = new List<Misc_Info_1>
@@ -117,7 +108,7 @@ namespace SharpKom.Tests
                 },
             });
             uint textNo = create.response;
-            Text_Stat_10 stat = Call(server, new get_text_stat_10 { text_no = textNo }).response;
+            Text_Stat_10 stat = KomTest.Call(server, new get_text_stat_10 { text_no = textNo }).response;
             Assert.Equal(5u, (uint)stat.author);
             Assert.Equal(body.Length, (int)stat.no_of_chars);
             var groups = MiscInfoGroups.GetGroups(stat.misc_info).ToList();
@@ -129,19 +120,19 @@ namespace SharpKom.Tests
             Assert.Equal(Aux_Item_Tags.content_type, aux.TagAsEnum);
             Assert.Equal("text/plain", (string)aux.data);
             Assert.Equal(5u, (uint)aux.creator);
-            Assert.Equal(body, (string)Call(server, new get_text_1 { text = textNo }).response);
+            Assert.Equal(body, (string)KomTest.Call(server, new get_text_1 { text = textNo }).response);
         }
 
         [Fact]
         public void ArrayReplyIsDecoded()
         {
             var server = kom.Login("5");
-            var sessions = Call(server, new who_is_on_dynamic_9 { want_visible = true, want_invisible = true, active_last = 0 }).response;
+            var sessions = KomTest.Call(server, new who_is_on_dynamic_9 { want_visible = true, want_invisible = true, active_last = 0 }).response;
             Assert.True(sessions.Valid);
             Assert.Equal(sessions.Length, sessions.Count());
             var admin = sessions.First(s => s.person == 5u);
-            Assert.Equal(Server.Server.client_name, Call(server, new get_client_name_6 { session = admin.session }).response.ToString());
-            Assert.Equal(Server.Server.client_version, Call(server, new get_client_version_6 { session = admin.session }).response.ToString());
+            Assert.Equal(Server.Server.client_name, KomTest.Call(server, new get_client_name_6 { session = admin.session }).response.ToString());
+            Assert.Equal(Server.Server.client_version, KomTest.Call(server, new get_client_version_6 { session = admin.session }).response.ToString());
         }
 
         [Fact]
@@ -165,9 +156,9 @@ namespace SharpKom.Tests
             uint other = kom.CreatePerson("Other " + Unique(), "pw");
             Assert.True(TestEnvironment.WaitFor(() => { lock (logins) return logins.Contains(other); }));
             // An asynchronous message that AsyncHandler does not know (send-message, 12) is skipped, line ends in its string and all.
-            Call(server, new accept_async_80 { request_list = new INT32[] { 9, 12 } });
-            Call(server, new send_message_1 { recipient = 5u, message = "Hi\n:2 9 4 77\n" });
-            Assert.Equal(LysKomServerFixture.AdminName, (string)Call(server, new get_uconf_stat_8 { conference = 5u }).response.name);
+            KomTest.Call(server, new accept_async_80 { request_list = new INT32[] { 9, 12 } });
+            KomTest.Call(server, new send_message_1 { recipient = 5u, message = "Hi\n:2 9 4 77\n" });
+            Assert.Equal(LysKomServerFixture.AdminName, (string)KomTest.Call(server, new get_uconf_stat_8 { conference = 5u }).response.name);
             lock (logins)
                 Assert.DoesNotContain(4u, logins);
             server.DisconnectServer(true);

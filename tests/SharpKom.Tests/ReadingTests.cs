@@ -28,11 +28,7 @@ namespace SharpKom.Tests
 
         MainForm Open()
         {
-            var form = new MainForm();
-            form.Show();
-            form.AddServerView(kom.InfoFor(readerName, "pw"));
-            Assert.True(TestEnvironment.WaitFor(() => form.ActiveServerView != null && form.ActiveServerView.Server.UnreadLoaded));
-            return form;
+            return KomTest.OpenMainForm(kom.InfoFor(readerName, "pw"));
         }
 
         static ToolStripMenuItem MenuItem(MainForm form, string text)

@@ -24,24 +24,6 @@ namespace SharpKom.Tests
             TestEnvironment.UseFreshPreferences();
         }
 
-        static T Call<T>(Server.Server server, T request) where T : Request
-        {
-            var sync = new SynchronousRequestAggregator(new Request[] { request });
-            server.Send(request);
-            sync.EndRequest();
-            Assert.False(request.error.isError, Errors.ErrorMessage(request.error));
-            return request;
-        }
-
-        static uint Write(Server.Server writer, uint conf, string body, uint commentTo = 0)
-        {
-            var misc = new List<Misc_Info_1> { new Misc_Info_1 { Item = new Misc_Info_1.recipient { Item = conf } } };
-            if (commentTo != 0)
-                misc.Add(new Misc_Info_1 { Item = new Misc_Info_1.comment_to { Item = commentTo } });
-            var aux = new[] { new Aux_Item_Input_10 { TagAsEnum = Aux_Item_Tags.content_type, data = "text/plain", flags = new Aux_Item_Flags_10() } };
-            return Call(writer, new create_text_10 { text = body, misc_info = misc, aux_items = aux }).response;
-        }
-
         /// <summary>What the header drew (its contents found by hit-testing the last paint).</summary>
         static HashSet<string> HeaderContents(SharpKomMessageHeader header)
         {
@@ -69,9 +51,9 @@ namespace SharpKom.Tests
             string id = Guid.NewGuid().ToString("N").Substring(0, 8), writerName = "Writer " + id, confName = "Conf " + id;
             kom.CreatePerson(writerName, "pw");
             var writer = kom.Login(writerName, "pw");
-            uint conf = Call(writer, new create_conf_10 { name = confName }).response;
-            uint parent = Write(writer, conf, "Subject line\nFirst paragraph.\n");
-            uint comment = Write(writer, conf, "Re: Subject line\nFirst paragraph.\nSee 1234567 for more.\n", parent);
+            uint conf = KomTest.Call(writer, new create_conf_10 { name = confName }).response;
+            uint parent = KomTest.Write(writer, conf, "Subject line\nFirst paragraph.\n");
+            uint comment = KomTest.Write(writer, conf, "Re: Subject line\nFirst paragraph.\nSee 1234567 for more.\n", parent);
 
             var server = kom.Login(writerName, "pw");
             using (var mainForm = new MainForm())

@@ -30,11 +30,7 @@ namespace SharpKom.Tests
 
         MainForm Open()
         {
-            var form = new MainForm();
-            form.Show();
-            form.AddServerView(kom.InfoFor(writerName, "pw"));
-            Assert.True(TestEnvironment.WaitFor(() => form.ActiveServerView != null && form.ActiveServerView.Server.UnreadLoaded));
-            return form;
+            return KomTest.OpenMainForm(kom.InfoFor(writerName, "pw"));
         }
 
         static T Find<T>(Control parent, string name) where T : Control
