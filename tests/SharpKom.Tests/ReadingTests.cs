@@ -61,6 +61,20 @@ namespace SharpKom.Tests
                 Assert.Equal(comment, view.CurrentTextNo);
                 MenuItem(form, "Forward").PerformClick();
                 Assert.Equal(second, view.CurrentTextNo);
+                System.Action<uint> review = asked =>
+                {
+                    MenuItem(form, "Review text").PerformClick();
+                    var input = Application.OpenForms.OfType<NumericInput>().Single();
+                    input.Controls.OfType<NumericUpDown>().Single().Value = asked;
+                    input.AcceptButton.PerformClick();
+                };
+                review(999999);
+                Assert.True(TestEnvironment.WaitFor(() => view.Status == "no such text"), view.Status);
+                Assert.Equal(second, view.CurrentTextNo);
+                review(first);
+                Assert.True(TestEnvironment.WaitFor(() => view.CurrentTextNo == first));
+                MenuItem(form, "Back").PerformClick();
+                Assert.Equal(second, view.CurrentTextNo);
             }
             var again = kom.Login(readerName, "pw");
             Assert.True(TestEnvironment.WaitFor(() => again.UnreadLoaded));

@@ -187,7 +187,14 @@ namespace SharpKom.GUI
         private void AskForText(uint start)
         {
             new NumericInput(LanguageManager.GetString("ShowText_Title"), LanguageManager.GetString("ShowText_Description"), start, uint.MaxValue,
-                number => { if (number > 0) SetNewText((uint)number); }).Show(this);
+                number =>
+                {
+                    if (number == 0)
+                        return;
+                    var request = new get_text_stat_10 { text_no = (uint)number };
+                    request.Complete += delegate { RunOnUI(delegate { if (request.error.isError) SetStatus(SharpKom.Server.Errors.ErrorMessage(request.error)); else SetNewText(request.text_no); }); };
+                    server.Send(request);
+                }).Show(this);
         }
 
         /// <summary>Asks for a conference (or letterbox) and goes there.</summary>
