@@ -82,6 +82,18 @@ namespace SharpKom.Tests
         }
 
         [Fact]
+        public void ACommandTellsTheServerThatTheUserIsActive()
+        {
+            using (var form = Open())
+            {
+                uint me = form.ActiveServerView.Server.MyNumber;
+                MenuItem(form, "Read next").PerformClick();
+                Assert.True(TestEnvironment.WaitFor(() => KomTest.Call(writer, new who_is_on_dynamic_9 { want_visible = true, want_invisible = true, active_last = 0 })
+                    .response.Any(s => s.person == me && s.flags.user_active_used)));
+            }
+        }
+
+        [Fact]
         public void ContextMenusRunTheCommandsOnTheirConferenceAndText()
         {
             uint text = KomTest.Write(writer, conf, "Hello\nworld");

@@ -87,11 +87,13 @@ namespace SharpKom.GUI
             minibuffer.Commands = names;
         }
 
-        /// <summary>Runs a command on the server view in front, showing its name in the status bar unless it says not to.</summary>
+        /// <summary>Runs a command on the server view in front (telling its server that the user is active), showing its name in the status bar unless it says not to.</summary>
         internal void ExecuteCommand(BaseCommand command, uint? argument)
         {
             if (command.ShowInStatusbar)
                 SetStatus(command.MenuText);
+            if (ActiveServerView != null)
+                ActiveServerView.Server.IsActive();
             command.Execute(this, ActiveServerView, argument);
         }
 
