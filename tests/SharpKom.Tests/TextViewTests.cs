@@ -12,7 +12,7 @@ using Xunit;
 
 namespace SharpKom.Tests
 {
-    /// <summary>The classic text view on a private lyskomd: header, body, comments, rot13, diff, links.</summary>
+    /// <summary>The classic text view on a private lyskomd: header, body, comments and footnotes, rot13, diff, links.</summary>
     [Collection("LysKOM server")]
     public class TextViewTests
     {
@@ -46,7 +46,7 @@ namespace SharpKom.Tests
         }
 
         [Fact]
-        public void ClassicViewShowsHeaderBodyCommentsRot13DiffAndLinks()
+        public void ClassicViewShowsHeaderBodyCommentsRot13DiffLinksAndFootnotes()
         {
             string id = Guid.NewGuid().ToString("N").Substring(0, 8), writerName = "Writer " + id, confName = "Conf " + id;
             kom.CreatePerson(writerName, "pw");
@@ -98,6 +98,19 @@ namespace SharpKom.Tests
                 Assert.NotEqual(variable, body.Font.Name);
                 Assert.Contains("See 1234567 for more.", body.Text);
                 Options.UseFixedFont = false;
+
+                uint footnote = KomTest.Call(writer, new create_text_10
+                {
+                    text = "Note\nA footnote.",
+                    misc_info = new[] { new Misc_Info_1 { Item = new Misc_Info_1.recipient { Item = conf } }, new Misc_Info_1 { Item = new Misc_Info_1.footnote_to { Item = parent } } },
+                    aux_items = new Aux_Item_Input_10[0],
+                }).response;
+                var commented = (Panel)view.Controls.Find("commentedPanel", false).Single();
+                foreach (var shown in new[] { Tuple.Create(footnote, "F"), Tuple.Create(comment, "K") })
+                {
+                    view.SetCurrentText(shown.Item1, null);
+                    Assert.True(TestEnvironment.WaitFor(() => commented.Controls.OfType<MiniTextDisplay>().Any(m => m.Text.StartsWith(shown.Item2 + parent + " by "))));
+                }
                 view.Dispose();
                 serverView.Dispose();
             }

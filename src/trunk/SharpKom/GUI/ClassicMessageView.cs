@@ -204,7 +204,7 @@ namespace SharpKom.GUI
                 {
                     Control ct = currentPanel.Controls[i++];
                     MiniTextDisplay mtdsp = ct as MiniTextDisplay;
-                    if (mtdsp.TextNo != text.Item)
+                    if (mtdsp.TextNo != text.Item || mtdsp.Prefix != (text is Misc_Info_1.footnote_to || text is Misc_Info_1.footnoted_in ? "F" : "K"))
                     {
                         equals = false;
                     }
