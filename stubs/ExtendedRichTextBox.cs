@@ -386,6 +386,9 @@ namespace WhelkMud.WindowOutput
                 return null;
             int index = GetCharIndexFromPosition(location);
             Point at = GetPositionFromCharIndex(index);
+            // Mono gives the character whose left edge is nearest, which is the next one for a click on a character's right half
+            if (location.X < at.X && index > 0)
+                at = GetPositionFromCharIndex(--index);
             Point next = index + 1 < TextLength ? GetPositionFromCharIndex(index + 1) : Point.Empty;
             int right = next.Y == at.Y && next.X > at.X ? next.X : at.X + Font.Height;
             if (location.X < at.X || location.X > right || location.Y < at.Y || location.Y > at.Y + Font.Height)
