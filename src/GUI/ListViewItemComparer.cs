@@ -115,6 +115,10 @@ namespace SharpKom.GUI
                 }
                 return returnVal;
             }
+            if (result1 != result2)
+            {
+                return result1 ? -1 : 1;
+            }
             return 0;
         }
     }
@@ -149,6 +153,10 @@ namespace SharpKom.GUI
                     return -returnVal;
                 }
                 return returnVal;
+            }
+            if (result1 != result2)
+            {
+                return result1 ? -1 : 1;
             }
             return 0;
         }

@@ -704,13 +704,19 @@ namespace SharpKom.GUI
 
         private void getConfNameForRcptList_Complete(Request request)
         {
+            if (this.InvokeRequired)
+            {
+                this.Invoke(new Request.OnComplete(getConfNameForRcptList_Complete), request);
+                return;
+            }
             request.Complete -= getConfNameForRcptList_Complete;
             get_uconf_stat_8 getReq = request as get_uconf_stat_8;
             lock (confNameLookup)
             {
                 confNameLookup[(uint)getReq.conference] = server.MemberConferences[(uint)getReq.conference].Name;
             }
-            ShowConference(currentConfNo);
+            ShowMiscInfo(lastConference10);
+            FillAuxItems(lastConference10.aux_items);
         }
 
         private void btnAddAuxItem_Click(object sender, EventArgs e)

@@ -59,12 +59,13 @@ namespace SharpKom.GUI
         private Server.Server server;
         private ServerView serverView;
         private MemberChecker authorMemberChecker;
-        private MemberChecker commentAuthorMemberChecker;
+        private volatile MemberChecker commentAuthorMemberChecker;
         private ToolStripMenuItem rot13SelectedTextToolStripMenuItem;
         private ToolStripMenuItem pasteAsQuotedToolStripMenuItem;
 
         protected override void Dispose(bool disposing)
         {
+            Options.BreakAt70Change -= Options_BreakAt70Change;
             if (disposing && (components != null))
             {
                 components.Dispose();
@@ -841,6 +842,12 @@ namespace SharpKom.GUI
 
         private void VerifyAuthorsAreMembers(MemberChecker memberChecker, List<Misc_Info_1> miscInfoList, Action<uint> continuation)
         {
+            // no checker when the commented text's author is not known (its text-stat failed or has not come yet)
+            if (memberChecker == null)
+            {
+                continuation(0);
+                return;
+            }
             var recipients = new List<uint>();
             foreach (Misc_Info_1 misc_info_1 in miscInfoList)
             {
@@ -1310,6 +1317,7 @@ namespace SharpKom.GUI
 
         private void CloseControl()
         {
+            Options.BreakAt70Change -= Options_BreakAt70Change;
             conferencePickers.Conferences = new RcptPicker.Recipient[0];
             if (Parent as TabPage != null)
             {
@@ -1416,10 +1424,12 @@ namespace SharpKom.GUI
                     pictPreview.Size = txtArticle.Size;
                     pictPreview.Visible = true;
                     txtArticle.Visible = false;
-                    pictPreview.Image = (Image)image.Clone();
+                    using (pictPreview.Image) // the preview shown before goes once replaced
+                        pictPreview.Image = (Image)image.Clone();
                     sendImage = File.ReadAllBytes(ofd.FileName);
                 }
             }
+            ofd.Dispose();
         }
 
         private void sendAnImageToolStripMenuItem_Click(object sender, EventArgs e)

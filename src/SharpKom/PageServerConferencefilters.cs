@@ -81,7 +81,9 @@ namespace SharpKom.GUI {
                 Invoke(new RequestAggregator.OnComplete(OnAllNamesComplete), new object[] { requests });
                 return;
             }
-            FillFilterLists(server.CurrentUserArea);
+            // the names have come: show them for the entries listed now, edits not yet saved included
+            FillOneFilterList(lstFilterSenders, SaveOneFilterList(lstFilterSenders));
+            FillOneFilterList(lstFilterRecipients, SaveOneFilterList(lstFilterRecipients));
         }
 
         private void SaveFiltersList(UserArea userArea) {

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using SharpKom.GUI;
 using SharpKom.Requests;
@@ -127,6 +128,15 @@ namespace SharpKom.Tests
                 picker.Text = "rev";
                 Assert.StartsWith("Review ", picker.Text);
                 Assert.False(picker.IsAllValidated);
+
+                // Backspace after a completion to one command (no new lookup), then a right-click: that command is offered
+                picker.Text = "";
+                picker.Text = "go con";
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(picker, new object[] { new KeyEventArgs(Keys.Back) });
+                picker.Text = "Go to conferenc";
+                picker.ContextMenuStrip.Show(picker, System.Drawing.Point.Empty);
+                Assert.Equal(new[] { "Go to conference" }, picker.ContextMenuStrip.Items.Cast<ToolStripItem>().Select(i => i.Text));
+                picker.ContextMenuStrip.Close();
             }
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using SharpKom.GUI;
 using SharpKom.Requests;
@@ -98,6 +99,16 @@ namespace SharpKom.Tests
                 Assert.NotEqual(variable, body.Font.Name);
                 Assert.Contains("See 1234567 for more.", body.Text);
                 Options.UseFixedFont = false;
+
+                // after F2 (text mode) the arrows and Home are the text area's; after Escape they walk the texts again
+                var processCmdKey = typeof(ClassicMessageView).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic);
+                var onKeyUp = typeof(Control).GetMethod("OnKeyUp", BindingFlags.Instance | BindingFlags.NonPublic);
+                onKeyUp.Invoke(view, new object[] { new KeyEventArgs(Keys.F2) });
+                Assert.True(TestEnvironment.WaitFor(() => !view.IsInNavigationMode));
+                Assert.False((bool)processCmdKey.Invoke(view, new object[] { new Message(), Keys.Right }));
+                onKeyUp.Invoke(view, new object[] { new KeyEventArgs(Keys.Escape) });
+                Assert.True(TestEnvironment.WaitFor(() => view.IsInNavigationMode));
+                Assert.True((bool)processCmdKey.Invoke(view, new object[] { new Message(), Keys.Right }));
 
                 uint footnote = KomTest.Call(writer, new create_text_10
                 {

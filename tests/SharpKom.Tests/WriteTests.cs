@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using SharpKom.GUI;
+using SharpKom.Server;
 using SharpKom.Requests;
 using SharpKom.Types;
 using Xunit;
@@ -119,6 +121,45 @@ namespace SharpKom.Tests
                 var links = Stat(text).misc_info.Select(m => m.Item).ToList();
                 Assert.Contains(links, m => m is Misc_Info_1.commented_in && (uint)((Misc_Info_1.commented_in)m).Item == comment);
                 Assert.Contains(links, m => m is Misc_Info_1.footnoted_in && (uint)((Misc_Info_1.footnoted_in)m).Item == footnote);
+            }
+        }
+
+        [Fact]
+        public void ACommentToATextThatCannotBeReadShowsTheServersRefusal()
+        {
+            uint closed = KomTest.Call(admin, new create_conf_10 { name = KomTest.UniqueName("Closed"), type = new Extended_Conf_Type_1 { rd_prot = true } }).response;
+            uint hidden = KomTest.Write(admin, closed, "Hidden\nnot for the writer");
+            using (var form = Open())
+            {
+                var view = form.ActiveServerView;
+                uint next = NextTextNo();
+                form.ShowTextContextMenu(view, System.Drawing.Point.Empty, hidden, false);
+                Click(form.textContextMenu, "Comment");
+                var control = Writing(view);
+                var pickers = All(control).OfType<ConferencePickers>().Single();
+                pickers.Conferences = new[] { new RcptPicker.Recipient { confNo = conf, type = RcptPicker.RcptType.To } };
+                Assert.True(TestEnvironment.WaitFor(() => pickers.IsAllValidated && Find<Button>(control, "btnSend").Enabled));
+                TestEnvironment.WaitFor(() => false, 1000); // as a user writes: the lookups for the commented text have failed by then
+                Find<TextBox>(control, "txtSubject").Text = "Re: Hidden";
+                Find<Control>(control, "txtArticle").Text = "a comment";
+
+                // the server's refusal comes in a message box on the UI thread: read it and close it
+                string message = null;
+                var closer = new Timer { Interval = 50 };
+                closer.Tick += delegate
+                {
+                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                    if (box == null)
+                        return;
+                    message = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+                    box.Close();
+                };
+                closer.Start();
+                Find<Button>(control, "btnSend").PerformClick();
+                Assert.True(TestEnvironment.WaitFor(() => message != null && !Find<TextBox>(control, "txtSubject").ReadOnly));
+                closer.Dispose();
+                Assert.Equal(Errors.ErrorMessage(new Request.Error((int)Request.Error.Lyskom_Error_Codes.NO_SUCH_TEXT, (int)hidden)), message);
+                Assert.Equal(next, NextTextNo());
             }
         }
 

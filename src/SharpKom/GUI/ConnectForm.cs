@@ -203,6 +203,7 @@ namespace SharpKom.GUI
         {
             Options.KnownServers = new string[0];
             this.serverName.Items.Clear();
+            this.serverName.Items.AddRange(DefaultServers);
         }
 
         #region ILanguageControl Members

@@ -53,7 +53,7 @@ namespace SharpKom.GUI
             {
                 foreach (ToolStripItem item in mnuCommands.DropDownItems)
                     if (item != mnuMinibuffer)
-                        item.Enabled = ActiveServerView != null;
+                        item.Enabled = ActiveServerView != null || item.Tag is CommandArgumentHolder && ((CommandArgumentHolder)item.Tag).Command is BaseProgramCommand;
             };
 
             minibuffer.Dock = DockStyle.Bottom;

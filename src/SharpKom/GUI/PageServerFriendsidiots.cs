@@ -84,7 +84,9 @@ namespace SharpKom.GUI
                 return;
             }
 
-            FillFilterLists(this.server.CurrentUserArea);
+            // the names have come: show them for the entries listed now, edits not yet saved included
+            FillOneFilterList(lstFriends, SaveOneFilterList(lstFriends));
+            FillOneFilterList(lstMorons, SaveOneFilterList(lstMorons));
         }
 
 

@@ -25,6 +25,8 @@ namespace SharpKom.GUI
         private static readonly Font variableFont = new Font(FontFamily.GenericSansSerif, 10f);
         private static readonly Regex textNoLink = new Regex(@"^\d{6,8}$");
         private static readonly Regex personLink = new Regex(@"^<person\s*(\d*)>$", RegexOptions.IgnoreCase);
+        // only web, mail and spotify addresses go to the shell: a text's link must not start a local file or program
+        private static readonly Regex shellLink = new Regex(@"^(https?://|ftp://|mailto:|spotify:|www\.)", RegexOptions.IgnoreCase);
 
         private readonly Thread uiThread = Thread.CurrentThread;
         private readonly SharpKomMessageHeader header = new SharpKomMessageHeader { Dock = DockStyle.Top };
@@ -186,7 +188,7 @@ namespace SharpKom.GUI
                 serverView.SetNewText(uint.Parse(link));
             else if (serverView != null && person.Success)
                 ShowPresentation(serverView, person.Groups[1].Value);
-            else if (!person.Success)
+            else if (!person.Success && shellLink.IsMatch(link))
             {
                 try
                 {

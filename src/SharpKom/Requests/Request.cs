@@ -139,7 +139,7 @@ namespace SharpKom.Requests
         }
     }
 
-    /// <summary>Lets a thread wait until the requests have completed. Never call EndRequest from a Complete handler.</summary>
+    /// <summary>Lets a thread wait, once, until the requests have completed. Never call EndRequest from a Complete handler.</summary>
     public class SynchronousRequestAggregator
     {
         readonly ManualResetEvent done = new ManualResetEvent(false);
@@ -152,6 +152,7 @@ namespace SharpKom.Requests
         public void EndRequest()
         {
             done.WaitOne();
+            done.Close();
         }
     }
 }

@@ -113,6 +113,7 @@ namespace SharpKom.Server
             lookup.Send(this);
             if (!done.WaitOne(callTimeout))
                 throw new LysKomException("The server did not answer.");
+            done.Close();
             if (lookup.Error.isError)
                 throw new LysKomException(Errors.ErrorMessage(lookup.Error), lookup.Error);
             if (lookup.Response.Length == 0)
@@ -191,6 +192,7 @@ namespace SharpKom.Server
                 connection.Close();
                 throw new LysKomException("The server did not answer.");
             }
+            done.Close(); // not on a timeout: a late answer still sets it
             if (request.error.isError)
                 throw new LysKomException(Errors.ErrorMessage(request.error), request.error);
             return request;

@@ -354,16 +354,10 @@ namespace SharpKom.GUI
 					this.menuCompletions[0] = new ToolStripMenuItem("No matching conference found.");
 					this.menuCompletions[0].Enabled = false;
 				}
-				else if (this.lookup.Response.Length == 1)
-				{
-					// This should *never* happen, as the context-menu *only*
-					// opens in case of multiple conferences being matched,
-					// otherwise replacing the text.
-					throw new InvalidProgramException();
-				}
 				else
 				{
-					// a list of conferences has been found, add them as candidates
+					// a list of conferences has been found (or one, when the text was shortened
+					// after its completion), add them as candidates
 					// to the context menu strip.
 					string[] cmdCompletions = this.lookup.Response;
 

@@ -2,7 +2,7 @@ namespace SharpKom.Commands {
     public abstract class BaseProgramCommand : BaseCommand {
 
         public sealed override void Execute(SharpKom.GUI.MainForm mainForm, SharpKom.GUI.ServerView serverview, uint? intParam) {
-            if (serverview != null) {
+            if (mainForm != null) {
                 Execute(mainForm);
             }
         }

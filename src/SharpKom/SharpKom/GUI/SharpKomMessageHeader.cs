@@ -194,6 +194,7 @@ namespace SharpKom.GUI
                 timeStringFormat.Alignment = StringAlignment.Far;
                 g.DrawString(timeCreationStr, currentFont, textBrush, this.Width - border, border,
                     timeStringFormat);
+                timeStringFormat.Dispose();
                 #endregion time creation
                 #region content
                 {//draw caption
@@ -613,6 +614,10 @@ namespace SharpKom.GUI
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                SetText(0, null);
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -434,7 +434,7 @@ namespace SharpKom.GUI
                 case Keys.Left:
                 case Keys.Up:
                 case Keys.Home:
-                    return true;
+                    return IsInNavigationMode;
             }
 
             return base.ProcessCmdKey(ref msg, keyData);
