@@ -229,7 +229,6 @@ namespace SharpKom.GUI
                 if (content != null)
                     content.ContentChanged -= content_ContentChanged;
                 content = null;
-                header.SetText(0, null);
             }
             base.Dispose(disposing);
         }
