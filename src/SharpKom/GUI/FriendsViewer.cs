@@ -158,7 +158,7 @@ namespace SharpKom.GUI
                     foreach (var session in r.response)
                     {
                         sessionUsers[(UInt32)session.session] = (UInt32)session.person;
-                        lastSessionIdleTime[(UInt32)session.session] = DateTime.Now.AddSeconds(-(Int64)(UInt32)session.idle_time);
+                        lastSessionIdleTime[(UInt32)session.session] = DateTime.Now.AddSeconds(-(UInt32)session.idle_time);
                         sessionWhatAmIDoingStrings[(UInt32)session.session] = session.what_am_i_doing;
                     }
                 }

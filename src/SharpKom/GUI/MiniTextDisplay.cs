@@ -117,7 +117,7 @@ namespace SharpKom.GUI {
                         BackColor = GetTextColor(text);
 
                         var textIdText = prefix + textNo + " by ";
-                        var authName = server.MemberConferences[(uint)text.Author].Name;
+                        var authName = server.MemberConferences[text.Author].Name;
 
                         var header = textIdText + authName + Environment.NewLine;
                         Text = header;
@@ -132,25 +132,25 @@ namespace SharpKom.GUI {
                             AppendText(this.text.TextContent);
 
                         var cache = server.CurrentUserAreaCache;
-                        if(cache.IsFriend((uint)text.Author)) {
+                        if(cache.IsFriend(text.Author)) {
                             SelectionStart = textIdText.Length;
                             SelectionLength = authName.Length;
                             SelectionColor = Options.Colors.KomFriendColor;
-                        } else if(cache.IsMoron((uint)text.Author)) {
+                        } else if(cache.IsMoron(text.Author)) {
                             SelectionStart = textIdText.Length;
                             SelectionLength = authName.Length;
                             SelectionColor = Options.Colors.KomMoronColor;
-                        } else if(cache.IsFilterSender((uint)text.Author)) {
+                        } else if(cache.IsFilterSender(text.Author)) {
                             SelectionStart = textIdText.Length;
                             SelectionLength = authName.Length;
                             SelectionColor = Options.Colors.KomFilterColor;
-                        } else if((uint)text.Author == server.MyNumber) {
+                        } else if(text.Author == server.MyNumber) {
                             SelectionStart = textIdText.Length;
                             SelectionLength = authName.Length;
                             SelectionColor = Options.Colors.KomMyOwnColor;
                         }
 
-                        if(cache.IsFilterSender((uint)text.Author)) {
+                        if(cache.IsFilterSender(text.Author)) {
                             SelectionStart = 1;
                             SelectionLength = textIdText.Length - 5;
                             SelectionColor = Options.Colors.KomFilterColor;

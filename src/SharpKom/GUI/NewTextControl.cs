@@ -575,7 +575,7 @@ namespace SharpKom.GUI
             foreach (Misc_Info_1.IRecipientish alternative in misc_info_alternatives)
             {
                 var misc_info_1 = new Misc_Info_1();
-                misc_info_1.Item = (Misc_Info_1.ISelectionOf_Misc_Info_1) alternative;
+                misc_info_1.Item = alternative;
                 miscInfoList.Add(misc_info_1);
             }
             if (CheckMOTD())

@@ -249,7 +249,7 @@ namespace SharpKom.GUI
                             var headerContentHeight = (int)Math.Ceiling(currentHeight) + 2 * border;
                             if (headerContentHeight != this.Height)
                             {
-                                this.Height = (int)headerContentHeight;
+                                this.Height = headerContentHeight;
                             }
                             #endregion content
                         }

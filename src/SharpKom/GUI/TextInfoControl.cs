@@ -1550,7 +1550,7 @@ namespace SharpKom.GUI
             {
                 try
                 {
-                    auxItem.tag = (uint)uint.Parse(cboAuxTags.Text);
+                    auxItem.tag = uint.Parse(cboAuxTags.Text);
                 }
                 catch (FormatException)
                 {
