@@ -3,14 +3,14 @@ using System.Windows.Forms;
 
 namespace SharpKom.Commands {
     public static class CommandToMenuItem {
-        public static ToolStripMenuItem MakeItem(SharpKom.GUI.MainForm obj, BaseCommand command) {
-            return MakeItem(obj, command, true, null);
+        public static ToolStripMenuItem MakeItem(SharpKom.GUI.MainForm mainForm, BaseCommand command) {
+            return MakeItem(mainForm, command, true, null);
         }
-        public static ToolStripMenuItem MakeItem(SharpKom.GUI.MainForm obj, BaseCommand command, uint? number) {
-            return MakeItem(obj, command, true, number);
+        public static ToolStripMenuItem MakeItem(SharpKom.GUI.MainForm mainForm, BaseCommand command, uint? number) {
+            return MakeItem(mainForm, command, true, number);
         }
         public static ToolStripMenuItem MakeItem(
-            SharpKom.GUI.MainForm obj,
+            SharpKom.GUI.MainForm mainForm,
             BaseCommand command,
             bool enable,
             uint? number)
@@ -41,7 +41,7 @@ namespace SharpKom.Commands {
             newItem.Enabled = enable;
             newItem.Tag = new CommandArgumentHolder { Command=command, Argument=number };
 
-            newItem.Click += obj.dynamicMenuItem_Click;
+            newItem.Click += mainForm.dynamicMenuItem_Click;
             return newItem;
         }
         public static string ConvertKeysToString(Keys key, bool oneKeyUpper) {

@@ -15,7 +15,6 @@ namespace SharpKom.GUI {
         public ChangeWhatAmIDoing(ServerView serverView) : base(serverView) {
             InitializeComponent();
             InitializeStrings();
-            DockPane dp = Pane;
         }
 
         public void InitializeStrings() {

@@ -349,10 +349,10 @@ namespace SharpKom.GUI
 
         private static void ResizePanelControls(Panel currentPanel, System.Collections.ICollection controls)
         {
-            foreach (MiniTextDisplay className in controls)
+            foreach (MiniTextDisplay miniTextDisplay in controls)
             {
-                className.Width = currentPanel.Width / controls.Count - 6;
-                className.Height = currentPanel.Height - 6;
+                miniTextDisplay.Width = currentPanel.Width / controls.Count - 6;
+                miniTextDisplay.Height = currentPanel.Height - 6;
             }
         }
 

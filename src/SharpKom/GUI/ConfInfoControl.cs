@@ -28,8 +28,8 @@ namespace SharpKom.GUI
         private string originalSubjectText = string.Empty;
         private Extended_Conf_Type_1 confType;
         private Conference_10 lastConference10;
-        private bool hasRequestedMembership = false;
-        private bool hasRequestedMembersOf = false;
+        private bool hasRequestedMembers = false;
+        private bool hasRequestedMemberOf = false;
 
         public ConfInfoControl()
         {
@@ -149,17 +149,12 @@ namespace SharpKom.GUI
 
         private void GetMembership()
         {
-            INT16 persNo = (INT16)this.currentConfNo;
-            INT16 firstToGet = (INT16)0u;
-            INT16 noToGet = (INT16)32767u;
-            BOOL wantReadRanges = (BOOL)true;
-            INT32 maxRanges = (INT32)0u;
             get_membership_11 get_membership_Request = new get_membership_11();
-            get_membership_Request.person = persNo;
-            get_membership_Request.first = firstToGet;
-            get_membership_Request.no_of_confs = noToGet;
-            get_membership_Request.want_read_ranges = wantReadRanges;
-            get_membership_Request.max_ranges = maxRanges;
+            get_membership_Request.person = (INT16)this.currentConfNo;
+            get_membership_Request.first = (INT16)0u;
+            get_membership_Request.no_of_confs = (INT16)32767u;
+            get_membership_Request.want_read_ranges = (BOOL)true;
+            get_membership_Request.max_ranges = (INT32)0u;
             get_membership_Request.Complete += new Request.OnComplete(reqGetMembership_Complete);
             server.Send(get_membership_Request);
         }
@@ -212,9 +207,9 @@ namespace SharpKom.GUI
                 sb.AppendLine(string.Format("  {0}", person_stat.user_area));
                 sb.AppendLine("Total time present:");
                 TimeSpan timespan = TimeSpan.FromSeconds((uint)person_stat.total_time_present);
-                int timespanYears = timespan.Days;
-                timespan = timespan.Subtract(TimeSpan.FromDays(timespanYears));
-                sb.AppendLine(string.Format("  {0} Y {1} D {2}", timespanYears / 365, timespanYears % 365, timespan.ToString()));
+                int totalDays = timespan.Days;
+                timespan = timespan.Subtract(TimeSpan.FromDays(totalDays));
+                sb.AppendLine(string.Format("  {0} Y {1} D {2}", totalDays / 365, totalDays % 365, timespan.ToString()));
                 sb.AppendLine("Sessions:");
                 sb.AppendLine(string.Format("  {0}", person_stat.sessions));
                 sb.AppendLine("Created lines:");
@@ -256,10 +251,10 @@ namespace SharpKom.GUI
 
         private string GetPersonStatFlags(Personal_Flags_1 flags)
         {
-            List<string> privList = new List<string>();
-            if ((bool)(BOOL)flags.unread_is_secret) { privList.Add("unread_is_secret"); }
-            if (privList.Count == 0) { return string.Empty; }
-            return string.Join(",", privList.ToArray());
+            List<string> flagList = new List<string>();
+            if ((bool)(BOOL)flags.unread_is_secret) { flagList.Add("unread_is_secret"); }
+            if (flagList.Count == 0) { return string.Empty; }
+            return string.Join(",", flagList.ToArray());
         }
 
         private void reqGetMembership_Complete(Request request)
@@ -292,7 +287,7 @@ namespace SharpKom.GUI
                 lstMemberOf.Items.Clear();
 
                 List<ListViewItem> lviList = new List<ListViewItem>();
-                UnreadUpdater uu = new UnreadUpdater(lstMemberOf.Columns[6]);
+                UnreadUpdater unreadUpdater = new UnreadUpdater(colMemberOfUnreads);
                 foreach (Membership_11 membership in get_membership_Request.response)
                 {
                     ListViewItem lvi = new ListViewItem("[" + membership.conference + "]");
@@ -317,7 +312,7 @@ namespace SharpKom.GUI
                 lstMemberOf.Items.AddRange(lviList.ToArray());
                 foreach (ListViewItem lvi in lviList)
                 {
-                    MembershipLviUpdater membershipLviUpdater = new MembershipLviUpdater(server, lvi, lvi.Tag as Membership_11, uu);
+                    new MembershipLviUpdater(server, lvi, lvi.Tag as Membership_11, unreadUpdater);
                 }
 
                 tabPageMemberOf.Text = "Member of (" + lviList.Count + ")";
@@ -380,7 +375,7 @@ namespace SharpKom.GUI
 
             foreach (ListViewItem lvi in lviList)
             {
-                LviUpdater lviUpdater = new LviUpdater(server, lvi, lvi.Tag as Member_10);
+                new LviUpdater(server, lvi, lvi.Tag as Member_10);
             }
 
             this.tabPageMembers.Text = "Members (" + lviList.Count + ")";
@@ -593,7 +588,7 @@ namespace SharpKom.GUI
             sb.AppendLine("Creator:");
             sb.AppendLine(string.Format("  [{0}] {1}", conference_10.creator, GetConfNameOrSendRequest((uint)conference_10.creator)));
             sb.AppendLine("Type:");
-            sb.AppendLine(string.Format("  {0}", GetMembershipTypeFlags(conference_10.type)));
+            sb.AppendLine(string.Format("  {0}", GetConfTypeFlags(conference_10.type)));
             sb.AppendLine("First local no:");
             sb.AppendLine(string.Format("  {0}", conference_10.first_local_no));
             sb.AppendLine("Last written:");
@@ -668,7 +663,7 @@ namespace SharpKom.GUI
             return string.Join(",", flagList.ToArray());
         }
 
-        private string GetMembershipTypeFlags(Extended_Conf_Type_1 confType)
+        private string GetConfTypeFlags(Extended_Conf_Type_1 confType)
         {
             List<string> flagList = new List<string>();
             if ((bool)(BOOL)confType.rd_prot) { flagList.Add("rd-prot"); }
@@ -695,21 +690,21 @@ namespace SharpKom.GUI
             {
                 get_uconf_stat_8 getUconfStat = new get_uconf_stat_8();
                 getUconfStat.conference = (INT16)confNo;
-                getUconfStat.Complete += new Request.OnComplete(getConfNameForRcptList_Complete);
+                getUconfStat.Complete += new Request.OnComplete(getConfName_Complete);
                 server.Send(getUconfStat);
             }
 
             return server.MemberConferences[confNo].Name;
         }
 
-        private void getConfNameForRcptList_Complete(Request request)
+        private void getConfName_Complete(Request request)
         {
             if (this.InvokeRequired)
             {
-                this.Invoke(new Request.OnComplete(getConfNameForRcptList_Complete), request);
+                this.Invoke(new Request.OnComplete(getConfName_Complete), request);
                 return;
             }
-            request.Complete -= getConfNameForRcptList_Complete;
+            request.Complete -= getConfName_Complete;
             get_uconf_stat_8 getReq = request as get_uconf_stat_8;
             lock (confNameLookup)
             {
@@ -965,11 +960,10 @@ namespace SharpKom.GUI
             if (request.error.isError) { return; }
             //Finally, set the new presentation
             create_text_10 create_text_Request = request as create_text_10;
-            uint textNo = (uint)create_text_Request.response;
 
             set_presentation_1 set_presentation_Request = new set_presentation_1();
             set_presentation_Request.conf_no = (INT16)this.currentConfNo;
-            set_presentation_Request.text_no = (INT32)textNo;
+            set_presentation_Request.text_no = create_text_Request.response;
             set_presentation_Request.Complete += new Request.OnComplete(allChangeReferencesRequest_Complete);
             set_presentation_Request.Complete += new Request.OnComplete(req_Complete_ShowError);
             server.Send(set_presentation_Request);
@@ -1166,7 +1160,7 @@ namespace SharpKom.GUI
 
                 get_info_10 get_infoRequest = request as get_info_10;
 
-                uint conferencePresentationNo = (uint)get_infoRequest.response.motd_conf;
+                uint motdConfNo = (uint)get_infoRequest.response.motd_conf;
 
                 string subject = txtMOTDSubject.Text;
                 string text = txtMOTDArticle.Text.Replace(Environment.NewLine, "\n");
@@ -1181,7 +1175,7 @@ namespace SharpKom.GUI
                 }
 
                 //miscinfo = recpt
-                Misc_Info_1.recipient recipient = new Misc_Info_1.recipient(); recipient.Item = (INT16)conferencePresentationNo;
+                Misc_Info_1.recipient recipient = new Misc_Info_1.recipient(); recipient.Item = (INT16)motdConfNo;
                 Misc_Info_1 minfo = new Misc_Info_1();
                 minfo.Item = recipient;
                 List<Misc_Info_1> miList = new List<Misc_Info_1>();
@@ -1226,11 +1220,10 @@ namespace SharpKom.GUI
             if (request.error.isError) { return; }
             //Finally, set the new MOTD
             create_text_10 create_text_Request = request as create_text_10;
-            uint textNo = (uint)create_text_Request.response;
 
             set_etc_motd_1 set_etc_motd_Request = new set_etc_motd_1();
             set_etc_motd_Request.conf_no = (INT16)this.currentConfNo;
-            set_etc_motd_Request.text_no = (INT32)textNo;
+            set_etc_motd_Request.text_no = create_text_Request.response;
             set_etc_motd_Request.Complete += new Request.OnComplete(allChangeReferencesRequest_Complete);
             set_etc_motd_Request.Complete += new Request.OnComplete(req_Complete_ShowError);
             server.Send(set_etc_motd_Request);
@@ -1643,15 +1636,15 @@ namespace SharpKom.GUI
 
         private void tabControl1_Selected(object sender, TabControlEventArgs e)
         {
-            if (e.TabPage == tabPageMembers && !hasRequestedMembership)
+            if (e.TabPage == tabPageMembers && !hasRequestedMembers)
             {
                 GetMembers();
-                hasRequestedMembership = true;
+                hasRequestedMembers = true;
             }
-            if (e.TabPage == tabPageMemberOf && !hasRequestedMembersOf)
+            if (e.TabPage == tabPageMemberOf && !hasRequestedMemberOf)
             {
                 GetMembership();
-                hasRequestedMembersOf = true;
+                hasRequestedMemberOf = true;
             }
         }
 
@@ -1664,25 +1657,25 @@ namespace SharpKom.GUI
                 {
                     if (result.Length == 1)
                     {
-                        add_member_10 get_AddMember = new add_member_10();
-                        get_AddMember.conf_no = (INT16)currentConfNo;
-                        get_AddMember.pers_no = (INT16)result[0];
-                        get_AddMember.priority = (INT8)100u;
-                        get_AddMember.where = (INT16)0u;
-                        get_AddMember.type = new Membership_Type_10();
+                        add_member_10 add_member_Request = new add_member_10();
+                        add_member_Request.conf_no = (INT16)currentConfNo;
+                        add_member_Request.pers_no = (INT16)result[0];
+                        add_member_Request.priority = (INT8)100u;
+                        add_member_Request.where = (INT16)0u;
+                        add_member_Request.type = new Membership_Type_10();
 
-                        get_AddMember.type.invitation = new BIT(true);
-                        get_AddMember.type.passive = new BIT(false);
-                        get_AddMember.type.passive_message_invert = new BIT(false);
-                        get_AddMember.type.secret = new BIT(false);
-                        get_AddMember.type.reserved2 = new BIT(false);
-                        get_AddMember.type.reserved3 = new BIT(false);
-                        get_AddMember.type.reserved4 = new BIT(false);
-                        get_AddMember.type.reserved5 = new BIT(false);
+                        add_member_Request.type.invitation = new BIT(true);
+                        add_member_Request.type.passive = new BIT(false);
+                        add_member_Request.type.passive_message_invert = new BIT(false);
+                        add_member_Request.type.secret = new BIT(false);
+                        add_member_Request.type.reserved2 = new BIT(false);
+                        add_member_Request.type.reserved3 = new BIT(false);
+                        add_member_Request.type.reserved4 = new BIT(false);
+                        add_member_Request.type.reserved5 = new BIT(false);
 
-                        get_AddMember.Complete += new Request.OnComplete(allChangeReferencesRequest_Complete);
-                        get_AddMember.Complete += new Request.OnComplete(req_Complete_ShowError);
-                        server.Send(get_AddMember);
+                        add_member_Request.Complete += new Request.OnComplete(allChangeReferencesRequest_Complete);
+                        add_member_Request.Complete += new Request.OnComplete(req_Complete_ShowError);
+                        server.Send(add_member_Request);
                     }
                 },
                     server,

@@ -48,7 +48,7 @@ namespace SharpKom.GUI
             this.Name = "ConfInfoForm";
             this.Text = "ConfInfoForm";
             this.Load += new System.EventHandler(this.ConfInfoForm_Load);
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.TextInfoForm_FormClosed);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.ConfInfoForm_FormClosed);
             this.ResumeLayout(false);
 
         }

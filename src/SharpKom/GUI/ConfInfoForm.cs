@@ -19,7 +19,7 @@ namespace SharpKom.GUI
             this.Text = "Conference info for conference " + serverView.Server.MemberConferences[confNo].Name + " on " + serverView.Server.ServerName;
         }
 
-        private void TextInfoForm_FormClosed(object sender, FormClosedEventArgs e)
+        private void ConfInfoForm_FormClosed(object sender, FormClosedEventArgs e)
         {
         }
 

@@ -102,13 +102,13 @@ namespace SharpKom.GUI
         }
         public int Compare(object x, object y)
         {
-            DateTime intX;
-            DateTime intY;
-            bool result1 = DateTime.TryParse(((ListViewItem) x).SubItems[col].Text, out intX);
-            bool result2 = DateTime.TryParse(((ListViewItem) y).SubItems[col].Text, out intY);
+            DateTime dateX;
+            DateTime dateY;
+            bool result1 = DateTime.TryParse(((ListViewItem) x).SubItems[col].Text, out dateX);
+            bool result2 = DateTime.TryParse(((ListViewItem) y).SubItems[col].Text, out dateY);
             if (result1 && result2)
             {
-                int returnVal = intX.CompareTo(intY);
+                int returnVal = dateX.CompareTo(dateY);
                 if (sortOrder == SortOrder.Descending)
                 {
                     return -returnVal;
@@ -141,13 +141,13 @@ namespace SharpKom.GUI
         }
         public int Compare(object x, object y)
         {
-            TimeSpan intX;
-            TimeSpan intY;
-            bool result1 = TimeSpan.TryParse(((ListViewItem) x).SubItems[col].Text, out intX);
-            bool result2 = TimeSpan.TryParse(((ListViewItem) y).SubItems[col].Text, out intY);
+            TimeSpan spanX;
+            TimeSpan spanY;
+            bool result1 = TimeSpan.TryParse(((ListViewItem) x).SubItems[col].Text, out spanX);
+            bool result2 = TimeSpan.TryParse(((ListViewItem) y).SubItems[col].Text, out spanY);
             if (result1 && result2)
             {
-                int returnVal = intX.CompareTo(intY);
+                int returnVal = spanX.CompareTo(spanY);
                 if (sortOrder == SortOrder.Descending)
                 {
                     return -returnVal;

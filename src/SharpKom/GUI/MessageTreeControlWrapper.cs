@@ -138,9 +138,9 @@ namespace SharpKom.GUI
 
         void TryAddNewText(uint newTextNo, Text_Stat_10 newTextStat)
         {
-            bool tryLocateReferencingFurther = false;
+            bool textDropped = false;
 
-            bool currentTextFitsInCurrentTree;
+            bool newTextFitsInCurrentTree;
 
             lock (currentTextTree)
             {
@@ -148,19 +148,19 @@ namespace SharpKom.GUI
                     return; //no news
 
                 //no idea if it's relevent, but we have something new
-                currentTextFitsInCurrentTree = CheckIfTextFitsInCurrentTree(newTextStat);
-                if (currentTextFitsInCurrentTree || newTextNo == currentText)
+                newTextFitsInCurrentTree = CheckIfTextFitsInCurrentTree(newTextStat);
+                if (newTextFitsInCurrentTree || newTextNo == currentText)
                 {
                     currentTextTree.Add(newTextNo, newTextStat);
                 }
                 else
                 {
                     //we dropped that text => we dropped the reference
-                    tryLocateReferencingFurther = true;
+                    textDropped = true;
                 }
             }
 
-            if (!tryLocateReferencingFurther)
+            if (!textDropped)
             {
                 // get missing referenced texts
                 foreach (Misc_Info_1 misc in newTextStat.misc_info)
@@ -340,39 +340,39 @@ namespace SharpKom.GUI
                     Misc_Info_1.IReferencingText_to referringItem = misc.Item as Misc_Info_1.IReferencingText_to;
                     if (referringItem != null) referencingNo = referringItem.Item;
 
-                    Tree<MessageTreeControl.Message> otherProtoNode;
+                    Tree<MessageTreeControl.Message> referencedNode;
                     if (referencingNo != 0 && referencingNo != newTextNo
-                            && textNodes.TryGetValue(referencingNo, out otherProtoNode)
-                            && otherProtoNode.Parent != textNodes[newTextNo])
+                            && textNodes.TryGetValue(referencingNo, out referencedNode)
+                            && referencedNode.Parent != textNodes[newTextNo])
                     {
                         //we have found another message that the current textNo could be connected to,
                         //unless there's already a connection the other way (we don't want loops)
 
                         bool foundLoop = false;
-                        Tree<MessageTreeControl.Message> otherNtNode = otherProtoNode.Parent;
+                        Tree<MessageTreeControl.Message> ancestorNode = referencedNode.Parent;
                         Dictionary<Tree<MessageTreeControl.Message>, bool> tested = new Dictionary<Tree<MessageTreeControl.Message>, bool>();
-                        while (otherNtNode != null)
+                        while (ancestorNode != null)
                         {
-                            if (otherNtNode == textNodes[newTextNo])
+                            if (ancestorNode == textNodes[newTextNo])
                             {
                                 foundLoop = true;
                                 break;
                             }
 
                             //stop at nodes we've tested before
-                            if (tested.ContainsKey(otherNtNode)) break;
+                            if (tested.ContainsKey(ancestorNode)) break;
 
                             //remember that we tested this node
-                            tested[otherNtNode] = true;
+                            tested[ancestorNode] = true;
 
                             //move up the tree
-                            otherNtNode = otherNtNode.Parent;
+                            ancestorNode = ancestorNode.Parent;
                         }
 
                         if (!foundLoop)
                         {
                             textNodes[newTextNo].RemoveThis();
-                            otherProtoNode.AddChild(textNodes[newTextNo]);
+                            referencedNode.AddChild(textNodes[newTextNo]);
                         }
                     }
                 }

@@ -358,13 +358,13 @@ namespace SharpKom.GUI
             if (conferencePickers.Conferences.Length >= 1)
             {
                 btnSend.Enabled = true;
-                if (df != null)
+                if (newTitle != null)
                 {
                     foreach (RcptPicker.Recipient recipient in conferencePickers.Conferences)
                     {
                         if (recipient.confNo != server.MyNumber)
                         {
-                            df(this, new EventArgs<string>(server.MemberConferences[recipient.confNo].Name));
+                            newTitle(this, new EventArgs<string>(server.MemberConferences[recipient.confNo].Name));
                             return;
                         }
                     }
@@ -376,19 +376,19 @@ namespace SharpKom.GUI
             }
         }
 
-        private System.EventHandler<EventArgs<string>> df;
+        private System.EventHandler<EventArgs<string>> newTitle;
 
         public event EventHandler<EventArgs<string>> NewTitle
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                df += value;
+                newTitle += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                df -= value;
+                newTitle -= value;
             }
         }
 
@@ -671,34 +671,34 @@ namespace SharpKom.GUI
                 Invoke(new System.Action(() => SendTextStep4(article, textData, useUTF8, miscInfoList, abort)));
                 return;
             }
-            var aux_alternatives = new List<Aux_Item_Input_10>();
-            var data1 = new Aux_Item_Input_10();
-            data1.TagAsEnum = Aux_Item_Tags.ContentType;
-            string imageType = "text/plain";
+            var auxItems = new List<Aux_Item_Input_10>();
+            var auxItem = new Aux_Item_Input_10();
+            auxItem.TagAsEnum = Aux_Item_Tags.ContentType;
+            string contentType = "text/plain";
             if (Options.BreakAt70)
             {
-                imageType = "text/x-kom-basic";
+                contentType = "text/x-kom-basic";
             }
             if (sendImage != null)
             {
-                imageType = "image/unknown";
+                contentType = "image/unknown";
                 if (article.StartsWith("\u0089PNG"))
                 {
-                    imageType = "image/png";
+                    contentType = "image/png";
                 }
                 else if (article.StartsWith("GIF"))
                 {
-                    imageType = "image/gif";
+                    contentType = "image/gif";
                 }
                 else if (sendImage.Length >= 2 && sendImage[0] == 0xFF && sendImage[1] == 0xD8)
                 {
-                    imageType = "image/jpeg";
+                    contentType = "image/jpeg";
                 }
                 else if (sendImage.Length >= 2 && sendImage[0] == 'B' && sendImage[1] == 'M')
                 {
-                    imageType = "image/bmp";
+                    contentType = "image/bmp";
                 }
-                data1.data = imageType;
+                auxItem.data = contentType;
             }
             else
             {
@@ -707,46 +707,46 @@ namespace SharpKom.GUI
                 {
                     charset = "charset=utf-8";
                 }
-                data1.data = imageType + ";" + charset;
+                auxItem.data = contentType + ";" + charset;
             }
-            data1.flags = new Aux_Item_Flags_10(false);
-            data1.inherit_limit = 0;
-            aux_alternatives.Add(data1);
+            auxItem.flags = new Aux_Item_Flags_10(false);
+            auxItem.inherit_limit = 0;
+            auxItems.Add(auxItem);
             if (!newTextOptions1.chkCreateAnonymous.Checked)
             {
-                data1 = new Aux_Item_Input_10();
-                data1.TagAsEnum = Aux_Item_Tags.Creating_Software;
-                data1.data = Server.Server.client_name + " " + Server.Server.client_version;
-                data1.flags = new Aux_Item_Flags_10(false);
-                data1.inherit_limit = 0;
-                aux_alternatives.Add(data1);
+                auxItem = new Aux_Item_Input_10();
+                auxItem.TagAsEnum = Aux_Item_Tags.Creating_Software;
+                auxItem.data = Server.Server.client_name + " " + Server.Server.client_version;
+                auxItem.flags = new Aux_Item_Flags_10(false);
+                auxItem.inherit_limit = 0;
+                auxItems.Add(auxItem);
             }
             if (newTextOptions1.chkNoComments.Checked)
             {
-                data1 = new Aux_Item_Input_10();
-                data1.TagAsEnum = Aux_Item_Tags.NoCommentsOnMe;
-                data1.data = "";
-                data1.flags = new Aux_Item_Flags_10(false);
-                data1.inherit_limit = 0;
-                aux_alternatives.Add(data1);
+                auxItem = new Aux_Item_Input_10();
+                auxItem.TagAsEnum = Aux_Item_Tags.NoCommentsOnMe;
+                auxItem.data = "";
+                auxItem.flags = new Aux_Item_Flags_10(false);
+                auxItem.inherit_limit = 0;
+                auxItems.Add(auxItem);
             }
             if (newTextOptions1.chkPersonalComments.Checked)
             {
-                data1 = new Aux_Item_Input_10();
-                data1.TagAsEnum = Aux_Item_Tags.PersonalCommentsOnMe;
-                data1.data = "";
-                data1.flags = new Aux_Item_Flags_10(false);
-                data1.inherit_limit = 0;
-                aux_alternatives.Add(data1);
+                auxItem = new Aux_Item_Input_10();
+                auxItem.TagAsEnum = Aux_Item_Tags.PersonalCommentsOnMe;
+                auxItem.data = "";
+                auxItem.flags = new Aux_Item_Flags_10(false);
+                auxItem.inherit_limit = 0;
+                auxItems.Add(auxItem);
             }
             if (newTextOptions1.chkRequestConfirmation.Checked)
             {
-                data1 = new Aux_Item_Input_10();
-                data1.TagAsEnum = Aux_Item_Tags.PresentationNoticeOnMe;
-                data1.data = "";
-                data1.flags = new Aux_Item_Flags_10(false);
-                data1.inherit_limit = 0;
-                aux_alternatives.Add(data1);
+                auxItem = new Aux_Item_Input_10();
+                auxItem.TagAsEnum = Aux_Item_Tags.PresentationNoticeOnMe;
+                auxItem.data = "";
+                auxItem.flags = new Aux_Item_Flags_10(false);
+                auxItem.inherit_limit = 0;
+                auxItems.Add(auxItem);
             }
             if (textMode == TextMode.CommentTo || textMode == TextMode.FootnoteTo)
             {
@@ -778,7 +778,7 @@ namespace SharpKom.GUI
                 var request = new Requests.create_anonymous_text_10();
                 request.text = textData;
                 request.misc_info = miscInfoList;
-                request.aux_items = aux_alternatives;
+                request.aux_items = auxItems;
                 request.Complete += req_Complete;
                 server.Send(request);
             }
@@ -787,7 +787,7 @@ namespace SharpKom.GUI
                 var request = new Requests.create_text_10();
                 request.text = textData;
                 request.misc_info = miscInfoList;
-                request.aux_items = aux_alternatives;
+                request.aux_items = auxItems;
                 request.Complete += req_Complete;
                 server.Send(request);
             }
@@ -1060,7 +1060,7 @@ namespace SharpKom.GUI
             ShowComment(true);
             lblFootnoteOrTextName.Text = "Text [" + textNo + "]";
             FillCommentboxWithAuthor(textNo);
-            InitCommentUnreadCount(textNo);
+            InitCommentCount(textNo);
             if (Parent as TabPage != null)
             {
                 if (textMode == TextMode.CommentTo)
@@ -1076,14 +1076,14 @@ namespace SharpKom.GUI
             }
         }
 
-        private void InitCommentUnreadCount(uint textNo)
+        private void InitCommentCount(uint textNo)
         {
             commentsBefore = 0;
             commentedText = null;
-            server.GetTextStatAsync(textNo, OnInitCommentUnreadCountComplete);
+            server.GetTextStatAsync(textNo, OnInitCommentCountComplete);
         }
 
-        private void OnInitCommentUnreadCountComplete(Text text)
+        private void OnInitCommentCountComplete(Text text)
         {
             commentedText = text;
             commentsBefore = CountComments(text);
@@ -1289,7 +1289,6 @@ namespace SharpKom.GUI
                 return;
             }
             var textstatRequest = request as Requests.get_text_stat_10;
-            new Requests.get_uconf_stat_8();
             commentAuthorMemberChecker = new MemberChecker(server, (uint)textstatRequest.response.author);
         }
 

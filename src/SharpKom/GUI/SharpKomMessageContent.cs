@@ -224,16 +224,16 @@ namespace SharpKom.GUI
 
         private void UpdateHeaders(ARRAY<Misc_Info_1> miscInfoArr)
         {
-            int misc_group_count = 0;
+            int recipientCount = 0;
             foreach (Misc_Info_1 mInfo in miscInfoArr)
             {
                 if (((mInfo.Item is Misc_Info_1.IRecipientish)))
                 {
-                    misc_group_count++;
+                    recipientCount++;
                 }
             }
 
-            if (misc_group_count == rcptHeaders.Count)
+            if (recipientCount == rcptHeaders.Count)
             {
                 var unchanged = true;
 
@@ -305,10 +305,10 @@ namespace SharpKom.GUI
 
         private void RequestSenderName(uint senderNo)
         {
-            var GetConfNamReq = new get_conf_stat_10();
-            GetConfNamReq.conf_no = (INT16)senderNo;
-            GetConfNamReq.Complete += OnSenderNameRecieve;
-            this.Server.Send(GetConfNamReq);
+            var getConfNameReq = new get_conf_stat_10();
+            getConfNameReq.conf_no = (INT16)senderNo;
+            getConfNameReq.Complete += OnSenderNameRecieve;
+            this.Server.Send(getConfNameReq);
         }
 
         private void OnSenderNameRecieve(Request request)

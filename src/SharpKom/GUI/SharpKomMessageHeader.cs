@@ -19,7 +19,7 @@ namespace SharpKom.GUI
         internal static Color headerBackground = Color.LightGray;
         private static Font currentFont = new Font("Courier New", 10);
         private static Font linkTextFont = new Font("Courier New", 10, FontStyle.Underline);
-        private static Font linkTextFontAddon = new Font("Courier New", 10, FontStyle.Italic | FontStyle.Underline);
+        private static Font italicLinkTextFont = new Font("Courier New", 10, FontStyle.Italic | FontStyle.Underline);
         private static Pen messageBorderPen = new Pen(Color.DarkGray);
         private static Pen messageBorderLightPen = new Pen(Color.LightGray);
         private static Brush linkTextBrush = new SolidBrush(Color.Blue);
@@ -129,7 +129,7 @@ namespace SharpKom.GUI
             #region caption
             float textWidth = Math.Max(0, this.Width - imageW - timeCreationSize.Width - 2 * border);
             var heightOfContentPerHeaderLine = new List<float>();
-            float contentHeight1 = 0;
+            float linesHeight = 0;
             float captionWidth = 0;
             float captionHeight = 0;
             #endregion
@@ -152,15 +152,15 @@ namespace SharpKom.GUI
                 {
                     var contentFont = currentFont;
                     if (headerline.ShowContentAsLinks) contentFont = linkTextFont;
-                    if (headerline.ShowContentAsItalicLinks) contentFont = linkTextFontAddon;
+                    if (headerline.ShowContentAsItalicLinks) contentFont = italicLinkTextFont;
                     var sizeContentStr = g.MeasureString(content.Content, contentFont, (int)(textWidth - 2 * border - captionWidth));
                     contentLineHeight = contentLineHeight + sizeContentStr.Height;
                 }
                 currentLineHeight = Math.Max(currentLineHeight, contentLineHeight);
-                contentHeight1 += currentLineHeight;
+                linesHeight += currentLineHeight;
                 heightOfContentPerHeaderLine.Add(currentLineHeight);
             }
-            contentHeight = contentHeight1 + 2 * border;
+            contentHeight = linesHeight + 2 * border;
 
             #endregion
             RectangleF clientArea = new RectangleF(new PointF(0, 0), this.Size);
@@ -227,7 +227,7 @@ namespace SharpKom.GUI
                                     }
                                     if (headerLine.ShowContentAsItalicLinks)
                                     {
-                                        currentFontInner = linkTextFontAddon;
+                                        currentFontInner = italicLinkTextFont;
                                     }
                                     var sizeContentStr = g.MeasureString(headerLineContent.Content, currentFontInner, (int)(textWidth - 2 * border - captionWidth));
                                     if (headerLineContent.SpecialTextColor != null)
@@ -396,8 +396,8 @@ namespace SharpKom.GUI
                 }
                 else
                 {
-                    var getMembership = new get_uconf_stat_8() { conference = aux.creator };
-                    server.Send(getMembership);
+                    var confStatRequest = new get_uconf_stat_8() { conference = aux.creator };
+                    server.Send(confStatRequest);
                     sb.AppendFormat("{0}:\t{1}\t by: {2}", aux.TagAsEnum, aux.data,
                         server.MemberConferences[aux.creator].Name);
                 }
@@ -498,10 +498,10 @@ namespace SharpKom.GUI
                 UpdateTooltipAuthor(LanguageManager.GetString("Anonymous"));
                 return;
             }
-            var gregister_reg = new get_uconf_stat_8();
-            gregister_reg.conference = textStatRequest.response.author;
-            gregister_reg.Complete += this.reqTooltipAuthor_Complete;
-            server.Send(gregister_reg);
+            var confStatRequest = new get_uconf_stat_8();
+            confStatRequest.conference = textStatRequest.response.author;
+            confStatRequest.Complete += this.reqTooltipAuthor_Complete;
+            server.Send(confStatRequest);
         }
 
         private void reqTooltipAuthor_Complete(Request request)
@@ -512,8 +512,8 @@ namespace SharpKom.GUI
                 UpdateTooltipAuthor("Error " + request.error.ErrorCodeAsEnum.ToString());
                 return;
             }
-            var gregister_reg = request as get_uconf_stat_8;
-            UpdateTooltipAuthor(gregister_reg.response.name);
+            var confStatRequest = request as get_uconf_stat_8;
+            UpdateTooltipAuthor(confStatRequest.response.name);
         }
         private void UpdateTooltipAuthor(string authorName)
         {

@@ -74,7 +74,7 @@ namespace SharpKom.GUI
         private TabPage tabPage5;
         private Label label5;
         private Button btnThreadRemoveConf;
-        private Button btnAddBCC;
+        private Button btnThreadAddBCC;
         private Button btnThreadAddCC;
         private Button btnThreadAddTo;
         private Panel threadConfPickerPanel;
@@ -165,7 +165,7 @@ namespace SharpKom.GUI
             this.txtMiscInfo = new TextBox();
             this.tabPage5 = new TabPage();
             this.btnThreadRemoveConf = new Button();
-            this.btnAddBCC = new Button();
+            this.btnThreadAddBCC = new Button();
             this.btnThreadAddCC = new Button();
             this.btnThreadAddTo = new Button();
             this.threadConfPickerPanel = new Panel();
@@ -776,7 +776,7 @@ namespace SharpKom.GUI
             // tabPage5
             // 
             this.tabPage5.Controls.Add(this.btnThreadRemoveConf);
-            this.tabPage5.Controls.Add(this.btnAddBCC);
+            this.tabPage5.Controls.Add(this.btnThreadAddBCC);
             this.tabPage5.Controls.Add(this.btnThreadAddCC);
             this.tabPage5.Controls.Add(this.btnThreadAddTo);
             this.tabPage5.Controls.Add(this.threadConfPickerPanel);
@@ -800,15 +800,15 @@ namespace SharpKom.GUI
             this.btnThreadRemoveConf.UseVisualStyleBackColor = true;
             this.btnThreadRemoveConf.Click += new EventHandler(this.btnThreadRemoveConf_Click);
             // 
-            // btnAddBCC
+            // btnThreadAddBCC
             // 
-            this.btnAddBCC.Location = new Point(168, 58);
-            this.btnAddBCC.Name = "btnAddBCC";
-            this.btnAddBCC.Size = new Size(75, 23);
-            this.btnAddBCC.TabIndex = 4;
-            this.btnAddBCC.Text = "Add BCC";
-            this.btnAddBCC.UseVisualStyleBackColor = true;
-            this.btnAddBCC.Click += new EventHandler(this.btnAddBCC_Click);
+            this.btnThreadAddBCC.Location = new Point(168, 58);
+            this.btnThreadAddBCC.Name = "btnThreadAddBCC";
+            this.btnThreadAddBCC.Size = new Size(75, 23);
+            this.btnThreadAddBCC.TabIndex = 4;
+            this.btnThreadAddBCC.Text = "Add BCC";
+            this.btnThreadAddBCC.UseVisualStyleBackColor = true;
+            this.btnThreadAddBCC.Click += new EventHandler(this.btnThreadAddBCC_Click);
             // 
             // btnThreadAddCC
             // 
@@ -1223,16 +1223,16 @@ namespace SharpKom.GUI
                 else if (m.GetGroupType == SharpKom.Types.MiscInfoGroups.MiscInfoGroup.GroupType.FootnotedInText)
                 {
                     var FootnotedInTextNo = (uint)(((Misc_Info_1.footnoted_in)m.Items[0].Item).Item);
-                    ListViewItem comment = new ListViewItem("[" + FootnotedInTextNo + "]");
-                    comment.Tag = FootnotedInTextNo;
-                    lvFootnotes.Add(comment);
+                    ListViewItem footnote = new ListViewItem("[" + FootnotedInTextNo + "]");
+                    footnote.Tag = FootnotedInTextNo;
+                    lvFootnotes.Add(footnote);
                 }
                 else if (m.GetGroupType == SharpKom.Types.MiscInfoGroups.MiscInfoGroup.GroupType.FootnoteToText)
                 {
                     var FootnoteToTextNo = (uint)(((Misc_Info_1.footnote_to)m.Items[0].Item).Item);
-                    ListViewItem comment = new ListViewItem("[" + FootnoteToTextNo.ToString() + "]");
-                    comment.Tag = FootnoteToTextNo;
-                    lvFootnotesTo.Add(comment);
+                    ListViewItem footnote = new ListViewItem("[" + FootnoteToTextNo.ToString() + "]");
+                    footnote.Tag = FootnoteToTextNo;
+                    lvFootnotesTo.Add(footnote);
                 }
 
             }
@@ -1490,11 +1490,11 @@ namespace SharpKom.GUI
             {
                 if (lstFootnoteTo.SelectedItems.Count > 0)
                 {
-                    var sub_commentReq = new sub_footnote_1();
-                    sub_commentReq.text_no = (int)currentTextNo;
-                    sub_commentReq.footnote_to = (int)(uint)lstFootnoteTo.SelectedItems[0].Tag;
-                    sub_commentReq.Complete += new Request.OnComplete(allChangeReferencesRequest_Complete);
-                    server.Send(sub_commentReq);
+                    var sub_footnoteReq = new sub_footnote_1();
+                    sub_footnoteReq.text_no = (int)currentTextNo;
+                    sub_footnoteReq.footnote_to = (int)(uint)lstFootnoteTo.SelectedItems[0].Tag;
+                    sub_footnoteReq.Complete += new Request.OnComplete(allChangeReferencesRequest_Complete);
+                    server.Send(sub_footnoteReq);
                 }
 
             }
@@ -1522,11 +1522,11 @@ namespace SharpKom.GUI
             {
                 if (lstFootnotes.SelectedItems.Count > 0)
                 {
-                    var sub_commentReq = new sub_footnote_1();
-                    sub_commentReq.text_no = (int)(uint)lstFootnotes.SelectedItems[0].Tag;
-                    sub_commentReq.footnote_to = (int)currentTextNo;
-                    sub_commentReq.Complete += new Request.OnComplete(allChangeReferencesRequest_Complete);
-                    server.Send(sub_commentReq);
+                    var sub_footnoteReq = new sub_footnote_1();
+                    sub_footnoteReq.text_no = (int)(uint)lstFootnotes.SelectedItems[0].Tag;
+                    sub_footnoteReq.footnote_to = (int)currentTextNo;
+                    sub_footnoteReq.Complete += new Request.OnComplete(allChangeReferencesRequest_Complete);
+                    server.Send(sub_footnoteReq);
                 }
 
             }
@@ -1707,7 +1707,7 @@ namespace SharpKom.GUI
                 currentTextNo,
                 new uint[] { threadConfPicker.Conference }
                 );
-            threadManager.AddRecursiveToConf(TextThreadsManagement.ProcessMode.AddRecursiveTo);
+            threadManager.ProcessRecursive(TextThreadsManagement.ProcessMode.AddRecursiveTo);
         }
 
         private void btnThreadAddCC_Click(object sender, EventArgs e)
@@ -1719,9 +1719,9 @@ namespace SharpKom.GUI
                 currentTextNo,
                 new uint[] { threadConfPicker.Conference }
                 );
-            threadManager.AddRecursiveToConf(TextThreadsManagement.ProcessMode.AddRecursiveCC);
+            threadManager.ProcessRecursive(TextThreadsManagement.ProcessMode.AddRecursiveCC);
         }
-        private void btnAddBCC_Click(object sender, EventArgs e)
+        private void btnThreadAddBCC_Click(object sender, EventArgs e)
         {
             if (!CheckConfPickerComplete(threadConfPicker)) return;
             var threadManager = new TextThreadsManagement(
@@ -1730,7 +1730,7 @@ namespace SharpKom.GUI
                 currentTextNo,
                 new uint[] { threadConfPicker.Conference }
                 );
-            threadManager.AddRecursiveToConf(TextThreadsManagement.ProcessMode.AddRecursiveBCC);
+            threadManager.ProcessRecursive(TextThreadsManagement.ProcessMode.AddRecursiveBCC);
         }
 
         private void btnThreadRemoveConf_Click(object sender, EventArgs e)
@@ -1742,7 +1742,7 @@ namespace SharpKom.GUI
                 currentTextNo,
                 new uint[] { threadConfPicker.Conference }
                 );
-            threadManager.AddRecursiveToConf(TextThreadsManagement.ProcessMode.RemoveConfRecursive);
+            threadManager.ProcessRecursive(TextThreadsManagement.ProcessMode.RemoveConfRecursive);
         }
 
         private void copyAuxItemToolStripMenuItem_Click(object sender, EventArgs e)

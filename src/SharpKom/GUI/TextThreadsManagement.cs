@@ -38,7 +38,7 @@ namespace SharpKom.GUI
 
         }
 
-        public void AddRecursiveToConf(ProcessMode processMode)
+        public void ProcessRecursive(ProcessMode processMode)
         {
             this.processMode = processMode;
             GetNestingTextStats(textNo);
@@ -77,10 +77,10 @@ namespace SharpKom.GUI
                 }
                 foreach (Misc_Info_1 misc in innerRequest.response.misc_info)
                 {
-                    Misc_Info_1.IReferencingText_in refeing = misc.Item as Misc_Info_1.IReferencingText_in;
-                    if (refeing != null)
+                    Misc_Info_1.IReferencingText_in refText = misc.Item as Misc_Info_1.IReferencingText_in;
+                    if (refText != null)
                     {
-                        GetNestingTextStats((uint)refeing.Item);
+                        GetNestingTextStats((uint)refText.Item);
                     }
                 }
 
@@ -145,20 +145,20 @@ namespace SharpKom.GUI
                         foreach (uint text in returnedTextStats.Keys)
                         {
 
-                            add_recipient_1 rem = new add_recipient_1();
-                            rem.conf_no = (INT16)conf;
-                            rem.text_no = (INT32)text;
-                            rem.recpt_type = new Info_Type_1(recptType);
-                            reqs.Add(rem);
+                            add_recipient_1 add = new add_recipient_1();
+                            add.conf_no = (INT16)conf;
+                            add.text_no = (INT32)text;
+                            add.recpt_type = new Info_Type_1(recptType);
+                            reqs.Add(add);
                         }
                     }
 
                     new RequestAggregator(reqs.ConvertAll<Request>(delegate(add_recipient_1 r) { return r; }).ToArray(),
                         OnCompleteAllSendRequests);
 
-                    foreach (add_recipient_1 remreq in reqs)
+                    foreach (add_recipient_1 addreq in reqs)
                     {
-                        server.Send(remreq);
+                        server.Send(addreq);
                     }
                 }
             }
@@ -190,8 +190,7 @@ namespace SharpKom.GUI
             }
             if (errorCount > 0)
             {
-                var tmp = errorsText.ToString();
-                ShowError(errorCount, tmp);
+                ShowError(errorCount, errorsText.ToString());
             }
         }
 

@@ -36,29 +36,29 @@ namespace SharpKom.GUI
          System.Collections.Generic.List<get_client_version_6> get_clientVersionList = new System.Collections.Generic.List<get_client_version_6>();
 
          dynamicWhoIsOnResponse = who_is_on_dynamic.response;
-         foreach (var dynamic_Session_info_8 in dynamicWhoIsOnResponse)
+         foreach (var dynamicSessionInfo in dynamicWhoIsOnResponse)
          {
             get_uconf_stat_8 get_uconf_stat;
-            if ((uint)dynamic_Session_info_8.person != 0)
+            if ((uint)dynamicSessionInfo.person != 0)
             {
                get_uconf_stat = new get_uconf_stat_8();
-               get_uconf_stat.conference = dynamic_Session_info_8.person;
+               get_uconf_stat.conference = dynamicSessionInfo.person;
                get_uconfStatList.Add(get_uconf_stat);
             }
-            if ((uint)dynamic_Session_info_8.working_conference != 0)
+            if ((uint)dynamicSessionInfo.working_conference != 0)
             {
                get_uconf_stat = new get_uconf_stat_8();
-               get_uconf_stat.conference = dynamic_Session_info_8.working_conference;
+               get_uconf_stat.conference = dynamicSessionInfo.working_conference;
                get_uconfStatList.Add(get_uconf_stat);
             }
             var get_static_session_info = new get_static_session_info_9();
-            get_static_session_info.session_no = dynamic_Session_info_8.session;
+            get_static_session_info.session_no = dynamicSessionInfo.session;
             get_staticSessionInfoList.Add(get_static_session_info);
             var get_client_name = new get_client_name_6();
-            get_client_name.session = dynamic_Session_info_8.session;
+            get_client_name.session = dynamicSessionInfo.session;
             get_clientNameList.Add(get_client_name);
             var get_client_version = new get_client_version_6();
-            get_client_version.session = dynamic_Session_info_8.session;
+            get_client_version.session = dynamicSessionInfo.session;
             get_clientVersionList.Add(get_client_version);
          }
 
@@ -129,25 +129,25 @@ namespace SharpKom.GUI
          sb.AppendLine();
          sb.AppendLine("===================================================================================================================");
 
-         foreach (var dynamic_Session_info_8 in dynamicWhoIsOnResponse)
+         foreach (var dynamicSessionInfo in dynamicWhoIsOnResponse)
          {
-            var idleTimeSpan = new TimeSpan(0, 0, (int)(uint)dynamic_Session_info_8.idle_time);
+            var idleTimeSpan = new TimeSpan(0, 0, (int)(uint)dynamicSessionInfo.idle_time);
             Static_Session_Info_9 sessionInfo = null;
-            if (sessionInfos.ContainsKey((uint)dynamic_Session_info_8.session))
+            if (sessionInfos.ContainsKey((uint)dynamicSessionInfo.session))
             {
-               sessionInfo = sessionInfos[(uint)dynamic_Session_info_8.session];
+               sessionInfo = sessionInfos[(uint)dynamicSessionInfo.session];
             }
             sb.AppendFormat("{0}\t{1}\t{2}\t{3}\t{4}\t{5}\t{6}\t{7}\t{8}\t{9}/{10}\n",
-               dynamic_Session_info_8.session, idleTimeSpan.ToString(),
-               TypeConfNo(confStats, (uint)dynamic_Session_info_8.person),
-               TypeConfNo(confStats, (uint)dynamic_Session_info_8.working_conference),
-               dynamic_Session_info_8.what_am_i_doing,
+               dynamicSessionInfo.session, idleTimeSpan.ToString(),
+               TypeConfNo(confStats, (uint)dynamicSessionInfo.person),
+               TypeConfNo(confStats, (uint)dynamicSessionInfo.working_conference),
+               dynamicSessionInfo.what_am_i_doing,
                sessionInfo == null ? "-" : Conversions.ToDateTime(sessionInfo.connection_time, server.ServerProtocolVersion).ToString(),
                sessionInfo == null ? "-" : sessionInfo.hostname.ToString(),
                sessionInfo == null ? "-" : sessionInfo.ident_user.ToString(),
                sessionInfo == null ? "-" : sessionInfo.username.ToString(),
-               TypeClientString(clientNames, (uint)dynamic_Session_info_8.session),
-               TypeClientString(clientVersions, (uint)dynamic_Session_info_8.session));
+               TypeClientString(clientNames, (uint)dynamicSessionInfo.session),
+               TypeClientString(clientVersions, (uint)dynamicSessionInfo.session));
             sb.AppendLine();
          }
          displayBox.SetMessage(sb.ToString());

@@ -70,13 +70,13 @@ namespace SharpKom.GUI {
 				gssi.session_no = info.session;
 				sessionInfoReqs.Add(gssi);
 
-				get_client_name_6 gssiClient = new get_client_name_6();
-				gssiClient.session = info.session;
-				clientNameReqs.Add(gssiClient);
+				get_client_name_6 clientNameReq = new get_client_name_6();
+				clientNameReq.session = info.session;
+				clientNameReqs.Add(clientNameReq);
 
-				get_client_version_6 gssiVersion = new get_client_version_6();
-				gssiVersion.session = info.session;
-				clientVersionReqs.Add(gssiVersion);
+				get_client_version_6 clientVersionReq = new get_client_version_6();
+				clientVersionReq.session = info.session;
+				clientVersionReqs.Add(clientVersionReq);
 			}
 
 			OnGetConfCompleted(new Request[]{});
@@ -116,7 +116,7 @@ namespace SharpKom.GUI {
 			}
 
 			Dictionary<uint, UConference_8> conferenceStats = new Dictionary<uint, UConference_8>();
-			Dictionary<uint, Static_Session_Info_9> sessionInfoNos = new Dictionary<uint, Static_Session_Info_9>();
+			Dictionary<uint, Static_Session_Info_9> sessionInfos = new Dictionary<uint, Static_Session_Info_9>();
 			Dictionary<uint, string> sessionClientNames = new Dictionary<uint, string>();
 			Dictionary<uint, string> sessionClientVersions = new Dictionary<uint, string>();
 
@@ -127,7 +127,7 @@ namespace SharpKom.GUI {
 					}
 
 					if(request is get_static_session_info_9) {
-						sessionInfoNos[((get_static_session_info_9)request).session_no] = ((get_static_session_info_9)request).response;
+						sessionInfos[((get_static_session_info_9)request).session_no] = ((get_static_session_info_9)request).response;
 					}
 
 					if(request is get_client_name_6) {
@@ -146,8 +146,8 @@ namespace SharpKom.GUI {
 				TimeSpan idleTimeSpan = new TimeSpan(0, 0, info.idle_time);
 
 				Static_Session_Info_9 sessionInfo = null;
-				if(sessionInfoNos.ContainsKey(info.session)) {
-					sessionInfo = sessionInfoNos[info.session];
+				if(sessionInfos.ContainsKey(info.session)) {
+					sessionInfo = sessionInfos[info.session];
 				}
 
 				if(lstWhoIsOn != null && !lstWhoIsOn.IsDisposed) {
@@ -303,7 +303,7 @@ namespace SharpKom.GUI {
 				if(searchText.Trim().Length > 0 && item.Text.ToUpper().Contains(searchText.ToUpper())) {
 					item.BackColor = FindMarkingColor;
 					itemMatch = true;
-				} else if(item.SubItems[9].Text == Server.Server.client_name) {
+				} else if(item.SubItems[colClientName.Index].Text == Server.Server.client_name) {
 					item.BackColor = SharpKomHighligtColor;
 				} else {
 					item.BackColor = lstWhoIsOn.BackColor;
@@ -316,7 +316,7 @@ namespace SharpKom.GUI {
 					} else {
 						// Color reference: http://msdn.microsoft.com/en-us/library/system.drawing.knowncolor%28v=VS.90%29.aspx
 						Color itemBackColor = Color.LightGoldenrodYellow;
-						if(item.SubItems[9].Text == Server.Server.client_name) {
+						if(item.SubItems[colClientName.Index].Text == Server.Server.client_name) {
 							itemBackColor = SharpKomHighligtColor;
 						} else {
 							itemBackColor = lstWhoIsOn.BackColor;

@@ -88,7 +88,7 @@ namespace SharpKom.Requests
     {
         public INT32 text;
         public INT32 start_char;
-        public INT32 end_char = 2147483647u;
+        public INT32 end_char = int.MaxValue;
         public HOLLERITH response;
     }
 
