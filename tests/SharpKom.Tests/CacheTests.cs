@@ -16,14 +16,14 @@ namespace SharpKom.Tests
     public class CacheTests
     {
         readonly LysKomServerFixture kom;
-        readonly string reader = "Reader " + Guid.NewGuid().ToString("N").Substring(0, 8);
+        readonly string readerName = "Reader " + Guid.NewGuid().ToString("N").Substring(0, 8);
         readonly Server.Server writer;
         readonly uint conf;
 
         public CacheTests(LysKomServerFixture kom)
         {
             this.kom = kom;
-            kom.CreatePerson(reader, "pw");
+            kom.CreatePerson(readerName, "pw");
             string writerName = "Writer " + Guid.NewGuid().ToString("N").Substring(0, 8);
             kom.CreatePerson(writerName, "pw");
             writer = kom.Login(writerName, "pw");
@@ -47,7 +47,7 @@ namespace SharpKom.Tests
         /// <summary>The reader, logged in with every membership mapped.</summary>
         Server.Server Login()
         {
-            var server = kom.Login(reader, "pw");
+            var server = kom.Login(readerName, "pw");
             Wait(() => server.UnreadLoaded);
             return server;
         }

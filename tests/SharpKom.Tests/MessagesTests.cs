@@ -9,7 +9,7 @@ using Xunit;
 namespace SharpKom.Tests
 {
     [Call(53)]
-    public class send_message_53 : Request
+    public class send_message_1 : Request
     {
         public INT16 recipient;
         public HOLLERITH message;
@@ -50,7 +50,7 @@ namespace SharpKom.Tests
                 KomTest.Write(writer, conf, "News\nfresh");
                 Assert.True(TestEnvironment.WaitFor(() => view.ShownConferences.Contains(new System.Collections.Generic.KeyValuePair<uint, string>(conf, "1"))));
 
-                KomTest.Call(writer, new send_message_53 { recipient = view.Server.MyNumber, message = "Hej på dig" });
+                KomTest.Call(writer, new send_message_1 { recipient = view.Server.MyNumber, message = "Hej på dig" });
                 string title = "Personal message from " + LysKomServerFixture.AdminName;
                 Assert.True(TestEnvironment.WaitFor(() => Application.OpenForms.Cast<Form>().Any(f => f.Text == title)));
                 Application.OpenForms.Cast<Form>().Single(f => f.Text == title).Close();

@@ -80,11 +80,11 @@ namespace SharpKom.Tests
         public void ConferenceStatusIsDecoded()
         {
             var server = kom.Login("5");
-            Conference_10 conf = KomTest.Call(server, new get_conf_stat_10 { conf_no = 5u }).response;
+            Conference_10 conf = KomTest.Call(server, new get_conf_stat_10 { conf_no = LysKomServerFixture.AdminNumber }).response;
             Assert.Equal(LysKomServerFixture.AdminName, (string)conf.name);
             Assert.True(conf.type.letterbox);
             Assert.False(conf.type.secret);
-            Assert.Equal(5u, (uint)conf.supervisor);
+            Assert.Equal(LysKomServerFixture.AdminNumber, (uint)conf.supervisor);
             Assert.InRange(Conversions.ToDateTime(conf.creation_time, server.ServerProtocolVersion), new DateTime(1990, 1, 1), DateTime.Now);
             Assert.NotNull(conf.aux_items);
         }
@@ -100,7 +100,7 @@ namespace SharpKom.Tests
                 misc_info = new List<Misc_Info_1>
                 {
                     new Misc_Info_1 { Item = new Misc_Info_1.recipient { Item = 4u } },
-                    new Misc_Info_1 { Item = new Misc_Info_1.cc_recipient { Item = 5u } },
+                    new Misc_Info_1 { Item = new Misc_Info_1.cc_recipient { Item = LysKomServerFixture.AdminNumber } },
                 },
                 aux_items = new List<Aux_Item_Input_10>
                 {
@@ -109,7 +109,7 @@ namespace SharpKom.Tests
             });
             uint textNo = create.response;
             Text_Stat_10 stat = KomTest.Call(server, new get_text_stat_10 { text_no = textNo }).response;
-            Assert.Equal(5u, (uint)stat.author);
+            Assert.Equal(LysKomServerFixture.AdminNumber, (uint)stat.author);
             Assert.Equal(body.Length, (int)stat.no_of_chars);
             var groups = MiscInfoGroups.GetGroups(stat.misc_info).ToList();
             Assert.Equal(2, groups.Count);
@@ -119,7 +119,7 @@ namespace SharpKom.Tests
             Aux_Item_10 aux = Assert.Single(stat.aux_items);
             Assert.Equal(Aux_Item_Tags.content_type, aux.TagAsEnum);
             Assert.Equal("text/plain", (string)aux.data);
-            Assert.Equal(5u, (uint)aux.creator);
+            Assert.Equal(LysKomServerFixture.AdminNumber, (uint)aux.creator);
             Assert.Equal(body, (string)KomTest.Call(server, new get_text_1 { text = textNo }).response);
         }
 
@@ -130,7 +130,7 @@ namespace SharpKom.Tests
             var sessions = KomTest.Call(server, new who_is_on_dynamic_9 { want_visible = true, want_invisible = true, active_last = 0 }).response;
             Assert.True(sessions.Valid);
             Assert.Equal(sessions.Length, sessions.Count());
-            var admin = sessions.First(s => s.person == 5u);
+            var admin = sessions.First(s => s.person == LysKomServerFixture.AdminNumber);
             Assert.Equal(Server.Server.client_name, KomTest.Call(server, new get_client_name_6 { session = admin.session }).response.ToString());
             Assert.Equal(Server.Server.client_version, KomTest.Call(server, new get_client_version_6 { session = admin.session }).response.ToString());
         }
@@ -147,7 +147,7 @@ namespace SharpKom.Tests
                 lock (logins)
                 {
                     logins.Add(message.pers_no);
-                    beforeLoginReply |= message.pers_no == 5u && server.MyNumber == 0;
+                    beforeLoginReply |= message.pers_no == LysKomServerFixture.AdminNumber && server.MyNumber == 0;
                 }
             };
             // lyskomd tells every session about a login, this one too, before it answers the login call.
@@ -155,27 +155,20 @@ namespace SharpKom.Tests
             Assert.True(beforeLoginReply);
             uint other = kom.CreatePerson("Other " + Unique(), "pw");
             Assert.True(TestEnvironment.WaitFor(() => { lock (logins) return logins.Contains(other); }));
-            // An asynchronous message that AsyncHandler does not know (send-message, 12) is skipped, line ends in its string and all.
+            // An asynchronous message whose string holds line ends and digits (send-message, 12) is read whole.
             KomTest.Call(server, new accept_async_80 { request_list = new INT32[] { 9, 12 } });
-            KomTest.Call(server, new send_message_1 { recipient = 5u, message = "Hi\n:2 9 4 77\n" });
-            Assert.Equal(LysKomServerFixture.AdminName, (string)KomTest.Call(server, new get_uconf_stat_8 { conference = 5u }).response.name);
+            KomTest.Call(server, new send_message_1 { recipient = LysKomServerFixture.AdminNumber, message = "Hi\n:2 9 4 77\n" });
+            Assert.Equal(LysKomServerFixture.AdminName, (string)KomTest.Call(server, new get_uconf_stat_8 { conference = LysKomServerFixture.AdminNumber }).response.name);
             lock (logins)
                 Assert.DoesNotContain(4u, logins);
             server.DisconnectServer(true);
-        }
-
-        [Call(53)]
-        class send_message_1 : Request
-        {
-            public INT16 recipient;
-            public HOLLERITH message;
         }
 
         [Fact]
         public void NameLookupCompletesNamesAndNumbers()
         {
             var server = kom.Login("5");
-            Assert.Equal(5u, (uint)Assert.Single(Lookup(server, NameLookup.LookupTypes.KomCompl, "adm", true, false)).conf_no);
+            Assert.Equal(LysKomServerFixture.AdminNumber, (uint)Assert.Single(Lookup(server, NameLookup.LookupTypes.KomCompl, "adm", true, false)).conf_no);
             var confs = Lookup(server, NameLookup.LookupTypes.Auto, "pres", false, true);
             Assert.Equal(new[] { 1u, 2u }, confs.Select(c => (uint)c.conf_no).OrderBy(n => n));
             Assert.Empty(Lookup(server, NameLookup.LookupTypes.KomCompl, "pres", true, false));
